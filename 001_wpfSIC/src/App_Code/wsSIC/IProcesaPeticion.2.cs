@@ -1,0 +1,7 @@
+namespace wpf_SIC.App_Code.wsSIC
+{
+    interface IProcesaPeticion
+    {
+        bool ProcesaPeticion(Request request);
+    }
+}
