@@ -10,8 +10,6 @@ using System.Windows.Threading;
 using System.Reflection;
 using wpf_SIC.App_Code.Entidades;
 using wpf_SIC.App_Code.Business;
-using wpf_SIC.App_Code.Data;
-using wpf_SIC.App_Code.DataAccess;
 using utileriaFechas;
 
 namespace wpf_SIC

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using wpf_SIC.Modelos;
-using wpf_SIC.Metodos;
-using wpf_SIC.Configuracion;
 
 namespace wpf_SIC.Reportes
 {

@@ -65,9 +65,9 @@ namespace wpf_SIC.Utileria
             if (fecha.Length != TOTALDIGITOS_FECHA)
                 return false;
 
-            // Each part is checked with intUtil before int.Parse, which would otherwise throw on
+            // Each part is checked with stringUtil.esEntero before int.Parse, which would otherwise throw on
             // non-digit text.
-            if (intUtil.isNotInt(fecha.Substring(0, 4)))
+            if (!stringUtil.esEntero(fecha.Substring(0, 4)))
                 return false;
 
             int anio = int.Parse(fecha.Substring(0, 4));
@@ -75,14 +75,14 @@ namespace wpf_SIC.Utileria
             if (int.Parse(fecha.Substring(0, 4)) < 1900)
                 return false;
 
-            if (intUtil.isNotInt(fecha.Substring(4, 2)))
+            if (!stringUtil.esEntero(fecha.Substring(4, 2)))
                 return false;
 
             int mes = int.Parse(fecha.Substring(4, 2));
             if (mes < 1 || mes > 12)
                 return false;
 
-            if (intUtil.isNotInt(fecha.Substring(6, 2)))
+            if (!stringUtil.esEntero(fecha.Substring(6, 2)))
                 return false;
 
             int dia = int.Parse(fecha.Substring(6, 2));

@@ -1,10 +1,7 @@
 using System;
-using Utileria;
 using System.Text;
-using wpf_SIC.DataAccess;
 using System.Data;
 using System.Data.OleDb;
-using wpf_SIC.Paginas.Entidades;
 using wpf_SIC.App_Code.EntidadesSync;
 
 namespace wpf_SIC.App_Code.Business

@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 using System.Security.Cryptography;
 using System.Data.OleDb;
-using utilerias;
 
 using wpf_SIC.App_Code.Entidades;
 using System.IO.Compression;
@@ -11,7 +10,7 @@ using System.IO.Compression;
 
 namespace wpf_SIC.App_Code.Business
 {
-    class bsnControl : wpf_SIC.App_Code.Business.bsn
+    class bsnControl : bsn
     {
         private StringBuilder consulta;//variable para armar la cadena sql
         //----------------------------------------------------------

@@ -15,7 +15,7 @@ namespace wpf_SIC.App_Code.Business
     /// stores results in the inherited sqlDT, so one instance should not run two queries at the
     /// same time.
     /// </summary>
-    public class bsnPaciente: App_Code.Business.bsn
+    public class bsnPaciente: bsn
     {
         StringBuilder consulta;
        

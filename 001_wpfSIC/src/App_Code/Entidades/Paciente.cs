@@ -1,8 +1,5 @@
 using System;
-using Utileria;
-using wpf_SIC.DataAccess;
 using System.Data.OleDb;
-using wpf_SIC.Paginas.Entidades;
 
 namespace wpf_SIC.App_Code.Entidades
 {

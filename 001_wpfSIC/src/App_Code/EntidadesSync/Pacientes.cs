@@ -1,9 +1,6 @@
 using System;
-using Utileria;
-using wpf_SIC.DataAccess;
 using System.Collections.Generic;
 using System.Data.OleDb;
-using wpf_SIC.Paginas.Entidades;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;

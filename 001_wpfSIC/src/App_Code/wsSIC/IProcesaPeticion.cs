@@ -13,6 +13,11 @@ using System.Windows;
 
 namespace wpf_SIC.App_Code.wsSIC
 {
+    interface IProcesaPeticion
+    {
+        bool ProcesaPeticion(Request request);
+    }
+
     /// <summary>
     /// Asks the server how many patients are pending for the current unit and, if any are, records
     /// the count and queues them for download.

@@ -7,7 +7,6 @@ using wpf_SIC.App_Code.wsSIC;
 using wpf_SIC.App_Code.Cifrado;
 using wpf_SIC.App_Code.EntidadesSync;
 using wpf_SIC.App_Code.ClasesAplicacion;
-using wpf_SIC.Clases;
 using System.IO;
 using System.Net;
 

@@ -1,5 +1,4 @@
 using System;
-using CURPLib;
 using Newtonsoft.Json;
 
 namespace wpf_SIC.App_Code.wsSIC
