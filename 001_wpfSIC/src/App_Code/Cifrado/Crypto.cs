@@ -218,10 +218,10 @@ namespace wpf_SIC.App_Code.Cifrado
                 //Convertimos el certificado a X509Certificate2 para obtener la llave publica.
                 X509Certificate2 x509Cert2 = new X509Certificate2(cert);
 
-                RSACryptoServiceProvider key = (RSACryptoServiceProvider)x509Cert2.PublicKey.Key;
+                RSA key = x509Cert2.GetRSAPublicKey();
 
                 //Hacemos el cifrado con la llave publica, por eso no usamos key.privatekey
-                encryptedData = key.Encrypt(Convert.FromBase64String(textoBase64), false);
+                encryptedData = key.Encrypt(Convert.FromBase64String(textoBase64), RSAEncryptionPadding.Pkcs1);
                 return encryptedData;
             }
             catch (Exception ex) { throw new Exception(ex.Message); }
@@ -246,9 +246,9 @@ namespace wpf_SIC.App_Code.Cifrado
         | X509KeyStorageFlags.Exportable
         | X509KeyStorageFlags.PersistKeySet);
 
-                RSACryptoServiceProvider key = (RSACryptoServiceProvider)certificate.PrivateKey;
+                RSA key = certificate.GetRSAPrivateKey();
 
-                return key.Decrypt(data, false);
+                return key.Decrypt(data, RSAEncryptionPadding.Pkcs1);
 
             }
             catch (System.Exception err) { BasicLog.EscribeEntradaLog("constructor con bytes "+ err.Message); throw new System.Exception(err.Message); }
@@ -343,13 +343,13 @@ namespace wpf_SIC.App_Code.Cifrado
                 //convertimos un x509 certificado en un x509certificate2 para obtener la llave publica
                 X509Certificate2 cert2 = new X509Certificate2(cert);
 
-                RSACryptoServiceProvider key = (RSACryptoServiceProvider)cert2.PublicKey.Key;
+                RSA key = cert2.GetRSAPublicKey();
 
 
 
                 HashAlgorithm hasher = HashAlgorithm.Create("SHA1");
 
-                verificado = key.VerifyData(palabra, hasher, Convert.FromBase64String(sing64));
+                verificado = key.VerifyData(palabra, Convert.FromBase64String(sing64), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
 
                 return verificado;
             }
@@ -364,10 +364,10 @@ namespace wpf_SIC.App_Code.Cifrado
                 X509Certificate2 cert2 = new X509Certificate2(rutallavePrivada, password);
 
                 //cert2.PrivateKey, esto trae la llave publica y la privada.
-                RSACryptoServiceProvider key = (RSACryptoServiceProvider)cert2.PrivateKey;
+                RSA key = cert2.GetRSAPrivateKey();
 
                 SHA256 mySHA256 = SHA256.Create();
-                byte[] firmaDigital = key.SignData(palabra, CryptoConfig.MapNameToOID(metodoHAsh));
+                byte[] firmaDigital = key.SignData(palabra, new HashAlgorithmName(metodoHAsh), RSASignaturePadding.Pkcs1);
                 firmaDigitalBase64 = Convert.ToBase64String(firmaDigital);
                 return firmaDigitalBase64;
             }
