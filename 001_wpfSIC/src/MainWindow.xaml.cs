@@ -328,7 +328,7 @@ namespace wpf_SIC
             {
                 using (var client = new WebClient())
                 {
-                    using (var stream = client.OpenRead("http://www.sync-service.example"))
+                    using (var stream = client.OpenRead(System.Configuration.ConfigurationManager.AppSettings["urlVerificaConexion"]))
                     {
                         return true;
                     }

@@ -120,7 +120,7 @@ namespace wpf_SIC {
             try
             {
                 using (var client = new WebClient())
-                using (client.OpenRead("http://www.connectivity-check.example"))
+                using (client.OpenRead(System.Configuration.ConfigurationManager.AppSettings["urlVerificaConexionLogin"]))
                 {
                     return true;
                 }

@@ -66,7 +66,7 @@ namespace wpf_SIC.App_Code.ClasesAplicacion
             datoActualizar = "3";
             datoSatisfactorio = "10";
             /*******WEBSERVICE*********/
-            string direccionWebService = "http://sic.example/v3/SICService.svc/";
+            string direccionWebService = System.Configuration.ConfigurationManager.AppSettings["urlWebService"];
             // HttpWebRequest.Timeout is in milliseconds, so 1000000 is about 16.7 minutes per
             // call.
             timeout = 1000000;
