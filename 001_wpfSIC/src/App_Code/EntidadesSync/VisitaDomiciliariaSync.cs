@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using wpf_SIC.App_Code.Entidades;
 
 namespace wpf_SIC.App_Code.EntidadesSync
 {
