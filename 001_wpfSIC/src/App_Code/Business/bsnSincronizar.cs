@@ -665,10 +665,11 @@ namespace wpf_SIC.App_Code.Business
             if (sqlDT != null && sqlDT.Rows.Count > 0)
             {
                 basalDM = new bDM();
-                // Convert.ToDateTime throws on DBNull. A missing fecIngreso stops the whole
-                // patient in obtenerPacienteNuevos, because this call runs inside that per-row
-                // try.
-                basalDM.fecIng = Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
+                // A baseline saved without fecIngreso (NULL, see bsnBasales) is sent with the
+                // year-1000 date the capture screens use for "no date"; converting the NULL would
+                // drop the patient from obtenerPacienteNuevos while pacientePorSincronizar still
+                // counts it, and the upload loop would never end.
+                basalDM.fecIng = sqlDT.Rows[0]["fecIngreso"] == DBNull.Value ? new DateTime(1000, 1, 1) : Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
                 basalDM.anioDx = Convert.ToInt32(sqlDT.Rows[0]["anioDx"]);
                 basalDM.aniosEvol = Convert.ToInt32(sqlDT.Rows[0]["aniosEvoluc"]);
                 basalDM.tipoDet = Convert.ToInt32(sqlDT.Rows[0]["tipoDeteccion"]);
@@ -702,7 +703,7 @@ namespace wpf_SIC.App_Code.Business
             if (sqlDT != null && sqlDT.Rows.Count > 0)
             {
                 basalHTA = new bHTA();
-                basalHTA.fecIng = Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
+                basalHTA.fecIng = sqlDT.Rows[0]["fecIngreso"] == DBNull.Value ? new DateTime(1000, 1, 1) : Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
                 basalHTA.anioDx = Convert.ToInt32(sqlDT.Rows[0]["anioDx"]);
                 basalHTA.aniosEvol = Convert.ToInt32(sqlDT.Rows[0]["aniosEvoluc"]);
                 basalHTA.tipoDet = Convert.ToInt32(sqlDT.Rows[0]["tipoDeteccion"]);
@@ -733,7 +734,7 @@ namespace wpf_SIC.App_Code.Business
             if (sqlDT != null && sqlDT.Rows.Count > 0)
             {
                 basObesidad = new bObe();
-                basObesidad.fecIng = Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
+                basObesidad.fecIng = sqlDT.Rows[0]["fecIngreso"] == DBNull.Value ? new DateTime(1000, 1, 1) : Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
                 basObesidad.anioDx = Convert.ToInt32(sqlDT.Rows[0]["anioDx"]);
                 basObesidad.aniosEvol = Convert.ToInt32(sqlDT.Rows[0]["aniosEvoluc"]);
                 basObesidad.tipoDet = Convert.ToInt32(sqlDT.Rows[0]["tipoDeteccion"]);
@@ -765,7 +766,7 @@ namespace wpf_SIC.App_Code.Business
             if (sqlDT != null && sqlDT.Rows.Count > 0)
             {
                 basDislp = new bDislp();
-                basDislp.fecIng = Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
+                basDislp.fecIng = sqlDT.Rows[0]["fecIngreso"] == DBNull.Value ? new DateTime(1000, 1, 1) : Convert.ToDateTime(sqlDT.Rows[0]["fecIngreso"]);
                 basDislp.anioDx = Convert.ToInt32(sqlDT.Rows[0]["anioDx"]);
                 basDislp.aniosEvol = Convert.ToInt32(sqlDT.Rows[0]["aniosEvoluc"]);
                 basDislp.tipoDet = Convert.ToInt32(sqlDT.Rows[0]["tipoDeteccion"]);
