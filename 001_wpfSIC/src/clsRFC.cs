@@ -132,6 +132,16 @@ public class clsRFC
     private string CalcularHomoclave(string rfc, string nombre, string aPaterno, string aMaterno,
                 string fechaNacimiento)
     {
+        rfc = rfc + ObtieneHomonimia(aPaterno, aMaterno, nombre);
+        return rfc + ObtieneDigitoVerificador(rfc);
+    }//término CalcularHomoclave
+
+    /// <summary>
+    /// Returns the two homoclave characters computed from the complete paternal surname, maternal
+    /// surname and name.
+    /// </summary>
+    public string ObtieneHomonimia(string aPaterno, string aMaterno, string nombre)
+    {
         string a = aPaterno.ToUpper().ToString().Trim();
         string b = aMaterno.ToUpper().ToString().Trim();
         string c = nombre.ToUpper().ToString().Trim();
@@ -179,27 +189,6 @@ public class clsRFC
         diccionarioHomoclave.Add("30", "W"); diccionarioHomoclave.Add("31", "X");
         diccionarioHomoclave.Add("32", "Y"); diccionarioHomoclave.Add("33", "Z");
 
-        System.Collections.Hashtable diccionarioHomoclave1 = new System.Collections.Hashtable();
-        diccionarioHomoclave1.Add("A", "10"); diccionarioHomoclave1.Add("B", "11");
-        diccionarioHomoclave1.Add("C", "12"); diccionarioHomoclave1.Add("D", "13");
-        diccionarioHomoclave1.Add("E", "14"); diccionarioHomoclave1.Add("F", "15");
-        diccionarioHomoclave1.Add("G", "16"); diccionarioHomoclave1.Add("H", "17");
-        diccionarioHomoclave1.Add("I", "18"); diccionarioHomoclave1.Add("J", "19");
-        diccionarioHomoclave1.Add("K", "20"); diccionarioHomoclave1.Add("L", "21");
-        diccionarioHomoclave1.Add("M", "22"); diccionarioHomoclave1.Add("N", "23");
-        diccionarioHomoclave1.Add("O", "25"); diccionarioHomoclave1.Add("P", "26");
-        diccionarioHomoclave1.Add("Q", "27"); diccionarioHomoclave1.Add("R", "28");
-        diccionarioHomoclave1.Add("S", "29"); diccionarioHomoclave1.Add("T", "30");
-        diccionarioHomoclave1.Add("U", "31"); diccionarioHomoclave1.Add("V", "32");
-        diccionarioHomoclave1.Add("W", "33"); diccionarioHomoclave1.Add("X", "34");
-        diccionarioHomoclave1.Add("Y", "35"); diccionarioHomoclave1.Add("Z", "36");
-        diccionarioHomoclave1.Add("0", "0"); diccionarioHomoclave1.Add("1", "1");
-        diccionarioHomoclave1.Add("2", "2"); diccionarioHomoclave1.Add("3", "3");
-        diccionarioHomoclave1.Add("4", "4"); diccionarioHomoclave1.Add("5", "5");
-        diccionarioHomoclave1.Add("6", "6"); diccionarioHomoclave1.Add("7", "7");
-        diccionarioHomoclave1.Add("8", "8"); diccionarioHomoclave1.Add("9", "9");
-        diccionarioHomoclave1.Add("&", "24"); diccionarioHomoclave1.Add(" ", "37");
-        diccionarioHomoclave1.Add("Ñ", "38");
         for (int i = 0; i < ph.Length; i++)
         {
             if (dictionary.ContainsKey(ph[i].ToString()))
@@ -268,8 +257,36 @@ public class clsRFC
 
 
         }
+        return numeric;
+    }//término ObtieneHomonimia
+
+    /// <summary>
+    /// Returns the check character for the RFC built so far.
+    /// </summary>
+    public virtual string ObtieneDigitoVerificador(string rfc)
+    {
         //Dígito Verificador Punto 3 del documento guía
-        rfc = rfc + numeric;
+        System.Collections.Hashtable diccionarioHomoclave1 = new System.Collections.Hashtable();
+        diccionarioHomoclave1.Add("A", "10"); diccionarioHomoclave1.Add("B", "11");
+        diccionarioHomoclave1.Add("C", "12"); diccionarioHomoclave1.Add("D", "13");
+        diccionarioHomoclave1.Add("E", "14"); diccionarioHomoclave1.Add("F", "15");
+        diccionarioHomoclave1.Add("G", "16"); diccionarioHomoclave1.Add("H", "17");
+        diccionarioHomoclave1.Add("I", "18"); diccionarioHomoclave1.Add("J", "19");
+        diccionarioHomoclave1.Add("K", "20"); diccionarioHomoclave1.Add("L", "21");
+        diccionarioHomoclave1.Add("M", "22"); diccionarioHomoclave1.Add("N", "23");
+        diccionarioHomoclave1.Add("O", "25"); diccionarioHomoclave1.Add("P", "26");
+        diccionarioHomoclave1.Add("Q", "27"); diccionarioHomoclave1.Add("R", "28");
+        diccionarioHomoclave1.Add("S", "29"); diccionarioHomoclave1.Add("T", "30");
+        diccionarioHomoclave1.Add("U", "31"); diccionarioHomoclave1.Add("V", "32");
+        diccionarioHomoclave1.Add("W", "33"); diccionarioHomoclave1.Add("X", "34");
+        diccionarioHomoclave1.Add("Y", "35"); diccionarioHomoclave1.Add("Z", "36");
+        diccionarioHomoclave1.Add("0", "0"); diccionarioHomoclave1.Add("1", "1");
+        diccionarioHomoclave1.Add("2", "2"); diccionarioHomoclave1.Add("3", "3");
+        diccionarioHomoclave1.Add("4", "4"); diccionarioHomoclave1.Add("5", "5");
+        diccionarioHomoclave1.Add("6", "6"); diccionarioHomoclave1.Add("7", "7");
+        diccionarioHomoclave1.Add("8", "8"); diccionarioHomoclave1.Add("9", "9");
+        diccionarioHomoclave1.Add("&", "24"); diccionarioHomoclave1.Add(" ", "37");
+        diccionarioHomoclave1.Add("Ñ", "38");
         string ca = null;
         int t1 = 0;
         int t = 0;
@@ -313,8 +330,9 @@ public class clsRFC
         {
             rfc = rfc + Convert.ToString(t4);
         }
-        return rfc;
-    }//término CalcularHomoclave
+        // Only the check character is returned.
+        return rfc.Substring(rfc.Length - 1);
+    }//término ObtieneDigitoVerificador
 
     private string QuitarArticulos(string palabra)
     {
