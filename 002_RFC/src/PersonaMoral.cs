@@ -16,7 +16,7 @@ namespace RFC
         /// <returns></returns>
         public string EliminaPalabras(string razonsocial)
         {
-            string[] palabras = { "EL", "INC", "LA", "S DE RL", "S.", "S.R.L.", "S.", "S.R.L", "RL", "R.L", "SA DE CV", "S.A", "CV", "C.V", "DE", "LOS", "LAS", "LOS", "LAS", "Y", "DEL", "SA", "COMPAÑIA", "CIA", "CIA.", "SOCIEDAD", "SOC", "SOC.", "COOPERATIVA", "AC", "A.C", "P", "A.", "A", "P.", "S", "S.", "C", "C.", "POR", "S EN C", "NC", "N.C", "EN", "PARA", "CON", "POR", "SUS", "AL", "SC", "E", "SCS", "S.C.S", "SCL", "S.C.L", "THE", "SCN", "AND", "OF", "CO", "COMPANY ", "MAC", "MC", "VAN", "VON"};
+            string[] palabras = { "EL", "INC", "LA", "S DE RL", "S.", "S.R.L.", "S.", "S.R.L", "RL", "R.L", "SA DE CV", "S.A", "S.A.", "CV", "C.V", "C.V.", "DE", "LOS", "LAS", "LOS", "LAS", "Y", "DEL", "SA", "COMPAÑIA", "CIA", "CIA.", "SOCIEDAD", "SOC", "SOC.", "COOPERATIVA", "AC", "A.C", "P", "A.", "A", "P.", "S", "S.", "C", "C.", "POR", "S EN C", "NC", "N.C", "EN", "PARA", "CON", "POR", "SUS", "AL", "SC", "E", "SCS", "S.C.S", "SCL", "S.C.L", "THE", "SCN", "AND", "OF", "CO", "COMPANY ", "MAC", "MC", "VAN", "VON"};
             int contador = 0;
             ArrayList rzn = new ArrayList();
             string nuevarzn = null;
@@ -243,9 +243,8 @@ namespace RFC
             // so "95/01/31" becomes "950131".
             fechaformacion = fechaformacion.Replace("/", "");
             int cantidadpalabras = palabrasenRZNSOCIAL.Count;
-            // More than three words leaves josh empty: only exactly one, two or three words
-            // produce initials.
-            if (cantidadpalabras == 3) // entonces la primera letra es la primera de la rzn, segunda de la rzn y tercera tambien
+            // Three or more words take the first letter of each of the first three.
+            if (cantidadpalabras >= 3) // entonces la primera letra es la primera de la rzn, segunda de la rzn y tercera tambien
             {
                 josh = palabrasenRZNSOCIAL[0].ToString().Substring(0, 1) + palabrasenRZNSOCIAL[1].ToString().Substring(0, 1) + palabrasenRZNSOCIAL[2].ToString().Substring(0, 1);
             }
