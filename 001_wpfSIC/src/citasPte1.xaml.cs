@@ -765,8 +765,8 @@ namespace wpf_SIC
         {
             Citas citas = Citas.getInstance();
             //fechaCita
-            citas.fecha = DateTime.ParseExact(DateTime.Parse(txtFecCita.Text).AddHours(DateTime.Now.Hour).AddMinutes(DateTime.Now.Minute).AddMilliseconds(DateTime.Now.Millisecond).ToString("dd/MM/yyyy hh:mm:ss"),
-                                         "dd/MM/yyyy hh:mm:ss",
+            citas.fecha = DateTime.ParseExact(DateTime.Parse(txtFecCita.Text).AddHours(DateTime.Now.Hour).AddMinutes(DateTime.Now.Minute).AddMilliseconds(DateTime.Now.Millisecond).ToString("dd/MM/yyyy HH:mm:ss"),
+                                         "dd/MM/yyyy HH:mm:ss",
                                          System.Globalization.CultureInfo.CurrentCulture);
 
             //fechaProxCita
@@ -871,12 +871,12 @@ namespace wpf_SIC
                 paciente.cveCita = new bsnControl().obtenerConsecutivo(paciente);
                 cita.cveEstatus = 1;
 
-                cita.fecActualizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"),
-                                        "dd/MM/yyyy hh:mm:ss",
+                cita.fecActualizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                                        "dd/MM/yyyy HH:mm:ss",
                                         System.Globalization.CultureInfo.CurrentCulture);
 
-                cita.fecCaptura = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"),
-                                        "dd/MM/yyyy hh:mm:ss",
+                cita.fecCaptura = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                                        "dd/MM/yyyy HH:mm:ss",
                                         System.Globalization.CultureInfo.CurrentCulture);
 
                 if (new bsnControl().grabarCitaPte1(cita, paciente))
@@ -898,8 +898,8 @@ namespace wpf_SIC
                     cita.cveEstatus = 3;
                 }
 
-                cita.fecActualizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"),
-                                        "dd/MM/yyyy hh:mm:ss",
+                cita.fecActualizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"),
+                                        "dd/MM/yyyy HH:mm:ss",
                                         System.Globalization.CultureInfo.CurrentCulture);
 
                 if (new bsnControl().actualizarCitaPte1(cita, paciente))

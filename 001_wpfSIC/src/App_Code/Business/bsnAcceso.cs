@@ -169,10 +169,8 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb = new OleDbParameter[5];
                 parametersOleDb[0] = new OleDbParameter("@cveDispositivo", objDisp.cveDispositivo);
                 parametersOleDb[1] = new OleDbParameter("@clues", objDisp.clues);
-                // "hh" is the 12-hour clock with no AM/PM marker, so 14:30 and 02:30 are stored
-                // the same way (for example 05/03/2024 02:30:00). The text is also read back
-                // according to Jet's date parsing.
-                parametersOleDb[2] = new OleDbParameter("@fechaInstalacion", objDisp.fechaInstalacion.ToString("dd/MM/yyyy hh:mm:ss"));
+                // The text is read back according to Jet's date parsing.
+                parametersOleDb[2] = new OleDbParameter("@fechaInstalacion", objDisp.fechaInstalacion.ToString("dd/MM/yyyy HH:mm:ss"));
                 // Parameters 3 and 4 are the WHERE values and must stay last, matching the
                 // placeholder order.
                 parametersOleDb[3] = new OleDbParameter("@cveEntidad", cveEntidad);

@@ -273,10 +273,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[1] = new OleDbParameter("@cveCita", paciente.cveCita);
                     parametersOleDb[2] = new OleDbParameter("@hashConsulta", cita.idConsulta);
 
-                    // The "hh" pattern is the 12-hour clock with no AM/PM marker, so 14:30 and
-                    // 02:30 are written the same; changing the pattern changes how Access parses
-                    // every stored visit time.
-                    parametersOleDb[3] = new OleDbParameter("@fecCita", cita.fecha.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[3] = new OleDbParameter("@fecCita", cita.fecha.ToString("dd/MM/yyyy HH:mm:ss"));
 
                     // Year 1000 is the sentinel for "no next visit"; any other year is written as
                     // a date-only string, and the sentinel becomes DBNull so the column stays
@@ -312,8 +309,8 @@ namespace wpf_SIC.App_Code.Business
 
                     parametersOleDb[30] = new OleDbParameter("@cveEstatus", cita.cveEstatus);
 
-                    parametersOleDb[31] = new OleDbParameter("@fecCaptura", cita.fecCaptura.ToString("dd/MM/yyyy hh:mm:ss"));
-                    parametersOleDb[32] = new OleDbParameter("@fechaActualizacion", cita.fecActualizacion.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[31] = new OleDbParameter("@fecCaptura", cita.fecCaptura.ToString("dd/MM/yyyy HH:mm:ss"));
+                    parametersOleDb[32] = new OleDbParameter("@fechaActualizacion", cita.fecActualizacion.ToString("dd/MM/yyyy HH:mm:ss"));
 
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 
@@ -350,7 +347,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[2] = new OleDbParameter("@cveTraNoFarma", objCita.LtraNoFarma[i].cveTrataNoFarma.ToString());
                     // The update stamp is taken per row from the clock, not from the visit, so
                     // rows of one save can differ by a second.
-                    parametersOleDb[3] = new OleDbParameter("@fecActualizacion", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[3] = new OleDbParameter("@fecActualizacion", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"));
                     // Every new child row starts with status 1.
                     parametersOleDb[4] = new OleDbParameter("@cveEstatus", 1);
 
@@ -388,7 +385,7 @@ namespace wpf_SIC.App_Code.Business
                 // last, matching their order in the statement text; reordering either side
                 // silently writes values into the wrong columns.
                 parametersOleDb = new OleDbParameter[31];
-                parametersOleDb[0] = new OleDbParameter("@fecCita", cita.fecha.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[0] = new OleDbParameter("@fecCita", cita.fecha.ToString("dd/MM/yyyy HH:mm:ss"));
 
                 parametersOleDb[1] = new OleDbParameter("@fecProxCita", cita.fecFPC.Year != 1000 ? (object)cita.fecFPC.ToString("dd/MM/yyyy") : (object)DBNull.Value);
 
@@ -418,7 +415,7 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[25] = new OleDbParameter("@controlDislip", cita.controlDislip);
                 parametersOleDb[26] = new OleDbParameter("@controlSindrome", cita.controlSindrome);
                 parametersOleDb[27] = new OleDbParameter("@cveEstatus", cita.cveEstatus);
-                parametersOleDb[28] = new OleDbParameter("@fechaActualizacion", cita.fecActualizacion.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[28] = new OleDbParameter("@fechaActualizacion", cita.fecActualizacion.ToString("dd/MM/yyyy HH:mm:ss"));
 
                 parametersOleDb[29] = new OleDbParameter("@cvePaciente", paciente.cvePaciente);
                 parametersOleDb[30] = new OleDbParameter("@cveCita", paciente.cveCita);
@@ -574,7 +571,7 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[4] = new OleDbParameter("@fecProxCita", cita.fecFPC.Year != 1000 ? (object)cita.fecFPC.ToString("dd/MM/yyyy") : (object)DBNull.Value);
 
                 parametersOleDb[5] = new OleDbParameter("@numSesionesGAM", cita.sesiones);
-                parametersOleDb[6] = new OleDbParameter("@fechaActualizacion", cita.fecActualizacion.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[6] = new OleDbParameter("@fechaActualizacion", cita.fecActualizacion.ToString("dd/MM/yyyy HH:mm:ss"));
                 parametersOleDb[7] = new OleDbParameter("@cvePaciente", paciente.cvePaciente);
                 parametersOleDb[8] = new OleDbParameter("@cveCita", paciente.cveCita);
 
@@ -610,7 +607,7 @@ namespace wpf_SIC.App_Code.Business
                     // cveTextBox stores which input box the drug came from, so the screen can
                     // place each saved drug back into the same box when reloaded.
                     parametersOleDb[3] = new OleDbParameter("@cveTextBox", objCita.LtraFarma[i].numTextBox.ToString());
-                    parametersOleDb[4] = new System.Data.OleDb.OleDbParameter("@fecActualizacion", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[4] = new System.Data.OleDb.OleDbParameter("@fecActualizacion", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"));
                     parametersOleDb[5] = new OleDbParameter("@cveEstatus", 1);
 
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
@@ -642,7 +639,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[0] = new System.Data.OleDb.OleDbParameter("@cvePaciente", paciente.cvePaciente);
                     parametersOleDb[1] = new System.Data.OleDb.OleDbParameter("@cveCita", paciente.cveCita);
                     parametersOleDb[2] = new System.Data.OleDb.OleDbParameter("@cveComplicacion", objCita.Lcomplicaciones[i].cveComplic.ToString());
-                    parametersOleDb[3] = new System.Data.OleDb.OleDbParameter("@fecActualizacion", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[3] = new System.Data.OleDb.OleDbParameter("@fecActualizacion", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"));
                     parametersOleDb[4] = new OleDbParameter("@cveEstatus", 1);
 
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);

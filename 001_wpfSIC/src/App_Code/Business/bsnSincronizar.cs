@@ -288,9 +288,8 @@ namespace wpf_SIC.App_Code.Business
                 // millisecond padded to 4 digits, always 18 characters. Each DateTime.Now call
                 // reads the clock again, so the parts come from slightly different instants.
                 sinc.cveSincronizacion = DateTime.Now.Year.ToString("0000") + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") + DateTime.Now.Second.ToString("00") + DateTime.Now.Millisecond.ToString("0000");
-                // Format then parse with the same pattern to drop sub-second precision. The "hh"
-                // pattern is the 12-hour clock and the pattern carries no AM/PM marker.
-                sinc.fecSincronizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), "dd/MM/yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture);
+                // Format then parse with the same pattern to drop sub-second precision.
+                sinc.fecSincronizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture);
                 consulta = new StringBuilder();
                 datacon = new DataConexion();
                 consulta.Append("INSERT INTO DSincronizacion ");
@@ -489,7 +488,7 @@ namespace wpf_SIC.App_Code.Business
                             fecReing = !string.IsNullOrEmpty(row["fecReingreso"].ToString()) ? DateTime.Parse(row["fecReingreso"].ToString()) : default(DateTime),
                             fecCap = DateTime.Parse(row["fecCap"].ToString()),
                             fechaAct = DateTime.Parse(row["fecAct"].ToString()),
-                            fecSyn = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), "dd/MM/yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture),
+                            fecSyn = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture),
                             accion = Convert.ToInt32(row["cveEstatus"]),
                             bDM = obtenerBasalDM(cvePaciente),
                             bHTA = obtenerBasalHTA(cvePaciente),
@@ -815,8 +814,8 @@ namespace wpf_SIC.App_Code.Business
             datacon = new DataConexion();
             consulta.Append("UPDATE DPaciente set cveEstatus = 10, fecSincronizacion = @fecSincronizacion WHERE cvePaciente = @cvePaciente");
             parametersOleDb = new OleDbParameter[2];
-            // Same whole-second trimming as the run timestamp, with the same 12-hour pattern.
-            parametersOleDb[0] = new OleDbParameter("@fecSincronizacion", DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), "dd/MM/yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture));
+            // Same whole-second trimming as the run timestamp.
+            parametersOleDb[0] = new OleDbParameter("@fecSincronizacion", DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture));
             parametersOleDb[1] = new OleDbParameter("@cvePaciente", cvePaciente);
             datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
             // Returns the previous sqlDT, not the result of the update.
@@ -1008,10 +1007,10 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[8] = new OleDbParameter("@colesLDL", objectNull.nulosMenosUno(objBasalDislip.cLDL));
                 parametersOleDb[9] = new OleDbParameter("@colesHDL", objectNull.nulosMenosUno(objBasalDislip.cHDL));
                 parametersOleDb[10] = new OleDbParameter("@trigliceridos", objectNull.nulosMenosUno(objBasalDislip.triglic));
-                parametersOleDb[11] = new OleDbParameter("@fecCaptura", objBasalDislip.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[11] = new OleDbParameter("@fecCaptura", objBasalDislip.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
                 // fecActualizacion is filled from fecCap, so both columns start with the capture
                 // time.
-                parametersOleDb[12] = new OleDbParameter("@fecActualizacion", objBasalDislip.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[12] = new OleDbParameter("@fecActualizacion", objBasalDislip.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 response = true;
             }
@@ -1056,8 +1055,8 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[9] = new OleDbParameter("@hbA1c1", objectNull.nulosDouble(objBasalDM.hbA1c1));
                 parametersOleDb[10] = new OleDbParameter("@tipoRevPies", objectNull.nulosMenosUno(objBasalDM.tRevPies));
                 parametersOleDb[11] = new OleDbParameter("@fondoDeOjo", objectNull.nulosMenosUno(objBasalDM.fondoOjo));
-                parametersOleDb[12] = new OleDbParameter("@fecCaptura", objBasalDM.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
-                parametersOleDb[13] = new OleDbParameter("@fecActualizacion", objBasalDM.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[12] = new OleDbParameter("@fecCaptura", objBasalDM.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
+                parametersOleDb[13] = new OleDbParameter("@fecActualizacion", objBasalDM.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 response = true;
             }
@@ -1096,8 +1095,8 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[6] = new OleDbParameter("@trataNoFarma", objectNull.nulosMenosUno(objBasalHTA.trataNoFar));
                 parametersOleDb[7] = new OleDbParameter("@sistolica", objectNull.nulosMenosUno(objBasalHTA.sisto));
                 parametersOleDb[8] = new OleDbParameter("@diastolica", objectNull.nulosMenosUno(objBasalHTA.diasto));
-                parametersOleDb[9] = new OleDbParameter("@fecCaptura", objBasalHTA.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
-                parametersOleDb[10] = new OleDbParameter("@fecActualizacion", objBasalHTA.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[9] = new OleDbParameter("@fecCaptura", objBasalHTA.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
+                parametersOleDb[10] = new OleDbParameter("@fecActualizacion", objBasalHTA.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 response = true;
             }
@@ -1137,8 +1136,8 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[7] = new OleDbParameter("@peso", objectNull.nulosDouble(objBasalObes.pes));
                 parametersOleDb[8] = new OleDbParameter("@imc", objectNull.nulosDouble(objBasalObes.imc));
                 parametersOleDb[9] = new OleDbParameter("@cc", objectNull.nulosDouble(objBasalObes.cc));
-                parametersOleDb[10] = new OleDbParameter("@fecCaptura", objBasalObes.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
-                parametersOleDb[11] = new OleDbParameter("@fecActualizacion", objBasalObes.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[10] = new OleDbParameter("@fecCaptura", objBasalObes.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
+                parametersOleDb[11] = new OleDbParameter("@fecActualizacion", objBasalObes.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 response = true;
             }
@@ -1168,8 +1167,8 @@ namespace wpf_SIC.App_Code.Business
                 parametersOleDb[1] = new OleDbParameter("@fecIngreso", objBasalSM.fecIng.ToString("dd/MM/yyyy"));
                 parametersOleDb[2] = new OleDbParameter("@anioDx", objectNull.nulosMenosUno(objBasalSM.anioDx));
                 parametersOleDb[3] = new OleDbParameter("@aniosEvoluc", objectNull.nulosMenosUno(objBasalSM.aniosEvol));
-                parametersOleDb[4] = new OleDbParameter("@fecCaptura", objBasalSM.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
-                parametersOleDb[5] = new OleDbParameter("@fecActualizacion", objBasalSM.fecCap.ToString("dd/MM/yyyy hh:mm:ss"));
+                parametersOleDb[4] = new OleDbParameter("@fecCaptura", objBasalSM.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
+                parametersOleDb[5] = new OleDbParameter("@fecActualizacion", objBasalSM.fecCap.ToString("dd/MM/yyyy HH:mm:ss"));
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 response = true;
             }
@@ -1204,7 +1203,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[2] = new OleDbParameter("@cveFamiliar", antFam.cveFam);
                     // Status 10 keeps downloaded history out of obtenerAntecedentes.
                     parametersOleDb[3] = new OleDbParameter("@cveEstatus", 10);
-                    parametersOleDb[4] = new OleDbParameter("@fecActualizacion", antFam.fecAct.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[4] = new OleDbParameter("@fecActualizacion", antFam.fecAct.ToString("dd/MM/yyyy HH:mm:ss"));
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 }
                 return true;
@@ -1235,7 +1234,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[0] = new OleDbParameter("@cvePaciente", cvePaciente);
                     parametersOleDb[1] = new OleDbParameter("@cveAntecedente", antPer.cveAnt);
                     parametersOleDb[2] = new OleDbParameter("@cveEstatus", 10);
-                    parametersOleDb[3] = new OleDbParameter("@fecActualizacion", antPer.fecAct.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[3] = new OleDbParameter("@fecActualizacion", antPer.fecAct.ToString("dd/MM/yyyy HH:mm:ss"));
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 }
                 return true;
@@ -1568,7 +1567,7 @@ namespace wpf_SIC.App_Code.Business
                 datacon = new DataConexion();
                 consulta.Append("UPDATE DControl set cveEstatus = 10, fecSincronizacion = @fecSincronizacion WHERE hashConsulta = @hashConsulta");
                 parametersOleDb = new OleDbParameter[2];
-                parametersOleDb[0] = new OleDbParameter("@fecSincronizacion", DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), "dd/MM/yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture));
+                parametersOleDb[0] = new OleDbParameter("@fecSincronizacion", DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture));
                 parametersOleDb[1] = new OleDbParameter("@hashConsulta", cita.hashConsulta);
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
             }
@@ -1807,7 +1806,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[2] = new OleDbParameter("@cveTraFarma", ahora.cveTraFar);
                     parametersOleDb[3] = new OleDbParameter("@cveTextBox", number);
                     parametersOleDb[4] = new OleDbParameter("@cveEstatus", 10);
-                    parametersOleDb[5] = new OleDbParameter("@fecActualizacion", ahora.fecAct.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[5] = new OleDbParameter("@fecActualizacion", ahora.fecAct.ToString("dd/MM/yyyy HH:mm:ss"));
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                     // The counter restarts at 1 for each consultation.
                     number++;
@@ -1841,7 +1840,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[1] = new OleDbParameter("@cveCita", cd.cveCita);
                     parametersOleDb[2] = new OleDbParameter("@cveTraNoFarma", noFarma.cveTraNoFar);
                     parametersOleDb[3] = new OleDbParameter("@cveEstatus", 10);
-                    parametersOleDb[4] = new OleDbParameter("@fecActualizacion", noFarma.fecAct.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[4] = new OleDbParameter("@fecActualizacion", noFarma.fecAct.ToString("dd/MM/yyyy HH:mm:ss"));
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 }
                 return true;
@@ -1873,7 +1872,7 @@ namespace wpf_SIC.App_Code.Business
                     parametersOleDb[1] = new OleDbParameter("@cveCita", cd.cveCita);
                     parametersOleDb[2] = new OleDbParameter("@cveComplicacion", comp.cveComp);
                     parametersOleDb[3] = new OleDbParameter("@cveEstatus", 10);
-                    parametersOleDb[4] = new OleDbParameter("@fecActualizacion", comp.fecAct.ToString("dd/MM/yyyy hh:mm:ss"));
+                    parametersOleDb[4] = new OleDbParameter("@fecActualizacion", comp.fecAct.ToString("dd/MM/yyyy HH:mm:ss"));
                     datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
                 }
                 return true;
@@ -1897,7 +1896,7 @@ namespace wpf_SIC.App_Code.Business
                 datacon = new DataConexion();
                 consulta.Append("UPDATE DControl set cveEstatus = 10, fecSincronizacion = @fecSincronizacion WHERE hashConsulta = @hashConsulta and cvePaciente = @cvePaciente ");
                 parametersOleDb = new OleDbParameter[3];
-                parametersOleDb[0] = new OleDbParameter("@fecSincronizacion", DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"), "dd/MM/yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture));
+                parametersOleDb[0] = new OleDbParameter("@fecSincronizacion", DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture));
                 parametersOleDb[1] = new OleDbParameter("@hashConsulta", confirma.hashConsulta);
                 parametersOleDb[2] = new OleDbParameter("@cvePaciente", confirma.cvePaciente);
                 datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
