@@ -43,6 +43,8 @@ namespace wpf_SIC {
         private void btnIngresar_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             ingresar();
+            // Un ingreso fallido deja la ventana visible y abierta, como con la tecla Enter.
+            if (this.IsVisible) return;
 
             //reset todos los objetos con variables estáticas (singleton)
             Entidades.Paciente.reset();

@@ -59,7 +59,9 @@ namespace wpf_SIC.App_Code.Entidades
         }
 
         /// <summary>
-        /// Same as restauraBD, but a cancelled dialog returns -1 instead of 1.
+        /// Like restauraBD, but a cancelled dialog returns -1, an existing database is not
+        /// overwritten here (1: the caller asks, then calls sobreescribirBD) and a missing file
+        /// returns 2.
         /// </summary>
         public int restauraBDSincronizada()
         {
@@ -72,12 +74,13 @@ namespace wpf_SIC.App_Code.Entidades
 
                     if (existeArchivo(rutaPorUser))
                     {
+                        if (existeArchivo(origenDb)) return 1;
                         File.Copy(@rutaPorUser, origenDb, true);
                         return 0;
                     }
                     else
                     {
-                        return 1;
+                        return 2;
                     }
                 }
                 else
