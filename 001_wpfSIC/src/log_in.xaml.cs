@@ -45,16 +45,16 @@ namespace wpf_SIC {
             ingresar();
 
             //reset todos los objetos con variables estáticas (singleton)
-            Entidades.Paciente.reset();
-            Entidades.AntecedentesFamiliares.reset();
-            Entidades.AntecedentesPersonales.reset();
-            Entidades.BBasalDislipidemia.reset();
-            Entidades.BBasalDM.reset();
-            Entidades.BBasalHTA.reset();
-            Entidades.BBasalObesidad.reset();
-            Entidades.BBasalSM.reset();
-            Entidades.Citas.reset();
-            EntidadesSync.Sincronizando.reset();
+            App_Code.Entidades.Paciente.reset();
+            App_Code.Entidades.AntecedentesFamiliares.reset();
+            App_Code.Entidades.AntecedentesPersonales.reset();
+            App_Code.Entidades.BBasalDislipidemia.reset();
+            App_Code.Entidades.BBasalDM.reset();
+            App_Code.Entidades.BBasalHTA.reset();
+            App_Code.Entidades.BBasalObesidad.reset();
+            App_Code.Entidades.BBasalSM.reset();
+            App_Code.Entidades.Citas.reset();
+            App_Code.EntidadesSync.Sincronizando.reset();
 
             // Cerrando aplicación
             System.Windows.Application.Current.Shutdown();
@@ -63,7 +63,7 @@ namespace wpf_SIC {
         private void btnRestaurar_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             //Verificar si existe SIC original
-            var genera = Entidades.entGeneraBD.getInstance();
+            var genera = App_Code.Entidades.entGeneraBD.getInstance();
             string sicUsb = genera.buscarSICusb();
             rutaUSB = sicUsb;
 
@@ -100,7 +100,7 @@ namespace wpf_SIC {
                     }
                     else 
                     {
-                        var genera2 = Entidades.entGeneraBD.getInstance();
+                        var genera2 = App_Code.Entidades.entGeneraBD.getInstance();
                         // Copiar base  de datos sincronizada en USB
                         genera2.copiaBDsincronizada(rutaUSB);
 
@@ -201,17 +201,17 @@ namespace wpf_SIC {
 
                     System.Windows.MessageBox.Show(mesAuxiliar, "Resultado de la sincronización SICv3.0", MessageBoxButton.OK, MessageBoxImage.Information);
 
-                    EntidadesSync.Sincronizando.reset();
+                    App_Code.EntidadesSync.Sincronizando.reset();
                 }
                 else
                 {
                     string mesAuxiliar = string.Empty;
                     mesAuxiliar = "Existen paciente por sincronizar pero no tienen información de citas capturadas, favor de verificar ";
                     System.Windows.MessageBox.Show(mesAuxiliar, "Resultado de la sincronización", MessageBoxButton.OK, MessageBoxImage.Information);
-                    EntidadesSync.Sincronizando.reset();
+                    App_Code.EntidadesSync.Sincronizando.reset();
                 }
 
-                var genera = Entidades.entGeneraBD.getInstance();
+                var genera = App_Code.Entidades.entGeneraBD.getInstance();
                 // Copiar base  de datos sincronizada en USB
                 genera.copiaBDsincronizada(rutaUSB);
 
@@ -223,7 +223,7 @@ namespace wpf_SIC {
             }
             catch (Exception ex)
             {
-                var genera = Entidades.entGeneraBD.getInstance();
+                var genera = App_Code.Entidades.entGeneraBD.getInstance();
                 // Copiar base  de datos sincronizada en USB
                 genera.copiaBDsincronizada(rutaUSB);
 
@@ -343,7 +343,7 @@ namespace wpf_SIC {
             // Restauración BD (instalación)
             try
             {
-                var genera = Entidades.entGeneraBD.getInstance();
+                var genera = App_Code.Entidades.entGeneraBD.getInstance();
                 switch (genera.restauraBDSincronizada())
                 {
                     case 0:
