@@ -16,27 +16,16 @@ namespace wpf_SIC
         {
             InitializeComponent();
             VisitaDom.reset();
-            obtenerResultadosVisita(cmbResultado);
-            obtenerMotivosBajas(cmbBaja);
+            cargaCombo(cmbResultado, new bsnPaciente().obtieneresultadovisita(), "cveResultado");
+            cargaCombo(cmbBaja, new bsnPaciente().obtieneMotivoBaja(), "cveMotivoBaja");
             dpFecVisita.DisplayDateEnd = DateTime.Now;
         }
 
-        public void obtenerResultadosVisita(ComboBox cmb)
+        private void cargaCombo(ComboBox cmb, DataTable dt, string clave)
         {
-            DataTable dt = new bsnPaciente().obtieneresultadovisita();
-
             cmb.ItemsSource = dt.DefaultView;
             cmb.DisplayMemberPath = "descripcion";
-            cmb.SelectedValuePath = "cveResultado";
-        }
-
-        public void obtenerMotivosBajas(ComboBox cmb)
-        {
-            DataTable dt = new bsnPaciente().obtieneMotivoBaja();
-
-            cmb.ItemsSource = dt.DefaultView;
-            cmb.DisplayMemberPath = "descripcion";
-            cmb.SelectedValuePath = "cveMotivoBaja";
+            cmb.SelectedValuePath = clave;
         }
 
         private void btnBuscar_Click(object sender, RoutedEventArgs e)
