@@ -106,6 +106,7 @@ namespace wpf_SIC
                         // empty values; any failure aborts the load and leaves Paciente partly
                         // filled.
                         objPaciente.fecNacimiento = DateTime.Parse(dtPaciente.Rows[0]["fecNacimiento"].ToString());
+                        objPaciente.edad = Convert.ToInt32(dtPaciente.Rows[0]["edad"].ToString());
                         objPaciente.curp = dtPaciente.Rows[0]["curp"].ToString();
                         objPaciente.numExpediente = dtPaciente.Rows[0]["numExpediente"].ToString();
                         // An empty height is taken as 0 instead of failing to convert.
@@ -138,8 +139,9 @@ namespace wpf_SIC
         }
 
         /// <summary>
-        /// Closing clears the shared Paciente first. If a row is still selected, registro is opened
-        /// again, otherwise the next step is set to create a new patient.
+        /// Closing clears the shared Paciente first. If a row is still selected, it is loaded and
+        /// registro opened as a double-click does, otherwise the next step is set to create a new
+        /// patient.
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
@@ -147,9 +149,7 @@ namespace wpf_SIC
             Paciente.reset();
             if (dataGridBusqueda.SelectedIndex > -1)
             {
-                hom.selecciono = true;
-                registro vRegistro = new registro();
-                vRegistro.Show();
+                dataGridBusqueda_MouseDoubleClick(dataGridBusqueda, null);
             }
             else
             {

@@ -732,6 +732,7 @@ namespace wpf_SIC {
                         paciente.fecActualizacion = DateTime.ParseExact(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), "dd/MM/yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                         if (new bsnPaciente().grabarRegistroPaciente(paciente)) {
                             paciente.existePaciente = true;
+                            paciente.pacExistente = true;
                             paciente.cveCita = 0;
                             paciente.existeAntecedentesPersonales = false;
                             paciente.existeAntecedentesFamiliares = false;
