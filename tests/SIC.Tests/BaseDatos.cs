@@ -1,5 +1,6 @@
 using System;
 using System.Data.OleDb;
+using System.Globalization;
 using System.IO;
 using wpf_SIC.App_Code.Business;
 using wpf_SIC.App_Code.EntidadesSync;
@@ -20,6 +21,11 @@ namespace SIC.Tests
 
         public static string Nueva()
         {
+            // As App.Application_Startup: dates as dd/MM/yyyy, with "/" whatever the machine's culture.
+            CultureInfo cultura = new CultureInfo(CultureInfo.CurrentCulture.Name);
+            cultura.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
+            cultura.DateTimeFormat.DateSeparator = "/";
+            CultureInfo.CurrentCulture = cultura;
             string carpeta = Path.Combine(Path.GetTempPath(), "sic-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(carpeta);
             Usar(carpeta);

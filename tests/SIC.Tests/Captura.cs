@@ -207,12 +207,19 @@ namespace SIC.Tests
         }
 
         /// <summary>
-        /// A consultation on <paramref name="fecha"/> (its time of day kept, as citasPte1 stores
-        /// it): citasPte1.grabar inserts part 1 with its non-drug treatments, citasPte2.Grabar
-        /// adds part 2 with drugs and complications; a discharge reason (baja 1-6) makes the
-        /// patient's SIS status 3. Returns the consultation (its number is paciente.cveCita).
+        /// A consultation on <paramref name="fecha"/>: part 1 and part 2 (see below). Returns the
+        /// consultation; its number is paciente.cveCita.
         /// </summary>
         public static Citas Consulta(Paciente paciente, DateTime fecha, int baja = -1)
+        {
+            Citas cita = ConsultaParte1(paciente, fecha);
+            ConsultaParte2(paciente, cita, baja);
+            return cita;
+        }
+
+        // citasPte1.grabar, new consultation: the measurements of llenaObjCita (the time of day of
+        // fecha kept, as citasPte1 stores it), the next number, part 1 and its non-drug treatments.
+        public static Citas ConsultaParte1(Paciente paciente, DateTime fecha)
         {
             // citasPte1.llenaObjCita
             Citas.reset();
@@ -255,7 +262,15 @@ namespace SIC.Tests
             Assert.True(control.grabarCitaPte1(cita, paciente));
             paciente.existeCitaPte1 = true;
             Assert.True(control.grabarTratamientoNoFarmaco(cita, paciente));
+            return cita;
+        }
 
+        // citasPte2: the constructor's read of part 2 (for a consultation that is not new), then
+        // Grabar: drugs, complications, referral; a discharge reason (baja 1-6) makes the
+        // patient's SIS status 3.
+        public static void ConsultaParte2(Paciente paciente, Citas cita, int baja = -1)
+        {
+            bsnControl control = new bsnControl();
             // citasPte2: the constructor reads part 2 of this consultation (unless it is a new one)
             if (!paciente.nuevaConsulta)
                 paciente.existeCitaPte2 = control.obtenerCitaPte2(paciente).Rows.Count > 0;
@@ -286,7 +301,6 @@ namespace SIC.Tests
             paciente.nuevaConsulta = false;
             // citasPte2.siguientePagina
             Citas.reset();
-            return cita;
         }
 
         // The windows trim a time to whole seconds through "dd/MM/yyyy HH:mm:ss".
