@@ -1358,11 +1358,13 @@ namespace wpf_SIC.App_Code.Business
                             albuminuria = Convert.ToInt32(row["albuminuria"]),
                             creatinina = Convert.ToDouble(row["creatinina"]),
                             proteinuria = Convert.ToInt32(row["proteinuria"]),
-                            gam = Convert.ToInt32(row["numSesionesGAM"]),
-                            tabaco = Convert.ToInt32(row["gradoTabaco"]),
-                            referencia = Convert.ToInt32(row["cveReferencia"]),
-                            motivoBaja = Convert.ToInt32(row["cveMotivoBaja"]),
-                            influenza = Convert.ToInt32(row["influenza"]),
+                            // citasPte2 fills these five; a consultation saved through citasPte1 only has
+                            // them empty and goes without them rather than stop the batch.
+                            gam = row["numSesionesGAM"] == DBNull.Value ? -1 : Convert.ToInt32(row["numSesionesGAM"]),
+                            tabaco = row["gradoTabaco"] == DBNull.Value ? -1 : Convert.ToInt32(row["gradoTabaco"]),
+                            referencia = row["cveReferencia"] == DBNull.Value ? -1 : Convert.ToInt32(row["cveReferencia"]),
+                            motivoBaja = row["cveMotivoBaja"] == DBNull.Value ? -1 : Convert.ToInt32(row["cveMotivoBaja"]),
+                            influenza = row["influenza"] == DBNull.Value ? -1 : Convert.ToInt32(row["influenza"]),
                             cDM = Convert.ToInt32(row["controlDM"]),
                             cHTA = Convert.ToInt32(row["controlHTA"]),
                             cObe = Convert.ToInt32(row["controlObesidad"]),
