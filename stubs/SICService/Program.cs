@@ -62,9 +62,8 @@ namespace SICService
             {
                 while (escucha.IsListening)
                 {
-                    HttpListenerContext ctx;
-                    try { ctx = escucha.GetContext(); } catch (Exception) { break; }
-                    Atiende(ctx);
+                    // Throws once the listener is stopped, or when a client leaves mid-reply.
+                    try { Atiende(escucha.GetContext()); } catch (Exception) { }
                 }
             }) { IsBackground = true }.Start();
             return escucha;
