@@ -1,0 +1,164 @@
+extern alias servicio;
+
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using wpf_SIC.App_Code.Business;
+using wpf_SIC.App_Code.ClasesAplicacion;
+using wpf_SIC.App_Code.Entidades;
+using wpf_SIC.App_Code.EntidadesSync;
+using wpf_SIC.App_Code.wsSIC;
+using Xunit;
+
+namespace SIC.Tests
+{
+    // MainWindow's "Sincronizar": syncSIC.ejecutaProcesoSync against the SICService stand-in, then
+    // the pending-changes check and the run's totals, as MainWindow.llamarObjetos reads them.
+    public class SyncTests
+    {
+        // VariablesGlobales as Inicializar fills it, with the stand-in's address on this port and
+        // the development keys of stubs/SICService.
+        private static void Configura(int puerto)
+        {
+            VariablesGlobales.Inicializar();
+            foreach (FieldInfo ws in typeof(VariablesGlobales).GetFields().Where(f => f.Name.StartsWith("ws")))
+                ws.SetValue(null, "http://127.0.0.1:" + puerto + "/v3/SICService.svc/" + ws.GetValue(null));
+            VariablesGlobales.certificadoCliente = Path.Combine(AppContext.BaseDirectory, "servidor.cer");
+            VariablesGlobales.llavePrivada = Path.Combine(AppContext.BaseDirectory, "cliente.p12");
+            VariablesGlobales.passwordLlavePrivada = "sicdev";
+            VariablesGlobales.direccionLog = Path.GetTempPath();
+        }
+
+        // The stand-in on a free port of this machine, with empty storage.
+        private static HttpListener Servicio()
+        {
+            int puerto = PuertoLibre();
+            HttpListener servicio = servicio::SICService.Servicio.Iniciar(puerto);
+            Configura(puerto);
+            return servicio;
+        }
+
+        private static int PuertoLibre()
+        {
+            TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
+            libre.Start();
+            int puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
+            libre.Stop();
+            return puerto;
+        }
+
+        // MainWindow.llamarObjetos; a loop that never ends fails here instead of hanging the run.
+        private static DataRow Sincroniza()
+        {
+            Task sync = Task.Run(() => new syncSIC().ejecutaProcesoSync());
+            Assert.True(sync.Wait(TimeSpan.FromSeconds(60)), "la sincronización no terminó");
+            Assert.Equal(0, new bsnSincronizar().hayCambiosPendientes());
+            DataRow totales = new bsnSincronizar().obtenerDatosSincronizacion().Rows[0];
+            Sincronizando.reset();
+            return totales;
+        }
+
+        private static string Estatus(string tabla, string cvePaciente)
+        {
+            DataTable filas = new DataConexion().EjecutaSPConsulta("SELECT cveEstatus FROM " + tabla + " WHERE cvePaciente = '" + cvePaciente + "'");
+            return string.Join(",", filas.Rows.Cast<DataRow>().Select(f => f[0].ToString()));
+        }
+
+        private static string Totales(DataRow fila, params string[] columnas)
+        {
+            return string.Join(",", columnas.Select(c => fila[c].ToString()));
+        }
+
+        // Device A uploads a patient with history and baselines, its consultation with drugs,
+        // non-drug treatments and complications, and a home visit; device B of the same unit
+        // receives them all and confirms them.
+        [Fact]
+        public void UnDispositivoSubeYOtroDeLaMismaUnidadRecibeYConfirma()
+        {
+            HttpListener servicio = Servicio();
+            try
+            {
+                BaseDatos.Activada("DISPOSITIVO-A");
+                Paciente paciente = Captura.Completo("RAUL", "SOTO", "VEGA", DateTime.Today.AddDays(-40), DateTime.Today.AddDays(-3).AddHours(15));
+                VisitaDom visita = new VisitaDom { cvePaciente = paciente.cvePaciente, cveVisita = 1, fecVisita = DateTime.Today.AddHours(11), resultadovisita = 1, fecproxcita = new DateTime(1000, 1, 1), observaciones = "Se le encontró", cveEstatus = 1, fecCaptura = DateTime.Now };
+                Assert.True(new bsnVisitaDom().grabarRegistroPacienteVisitaDomiciliaria(visita));
+
+                DataRow subida = Sincroniza();
+                Assert.Equal("1,1,0,1,1,0,1,1,0,0,0,0", Totales(subida, "pacientesTotales", "pacientesEnviados", "pacientesEnviadosError", "consultasTotales", "consultasEnviadas", "consultasEnviadasError", "visitasTotales", "visitasEnviadas", "visitasEnviadasError", "pacientesDescarga", "consultasDescarga", "visitasDescarga"));
+                foreach (string tabla in new[] { "DPaciente", "DControl", "DTraFarma", "DTraNoFarma", "DComplicaciones", "DResultadoVisDom", "DAntecedentesFam", "DAntecedentesPers" })
+                    Assert.All(Estatus(tabla, paciente.cvePaciente).Split(','), e => Assert.Equal("10", e));
+                Assert.Equal("10", new DataConexion().EjecutaSPConsulta("SELECT accion FROM CJurisdiccionActivador WHERE validado = '1'").Rows[0][0].ToString());
+                Assert.Equal(1, new DataConexion().EjecutaSPConsulta("SELECT clues FROM CUnidadMedica WHERE clues = 'MCSSA000003'").Rows.Count);
+
+                BaseDatos.Activada("DISPOSITIVO-B");
+                DataRow descarga = Sincroniza();
+                Assert.Equal("0,1,1,0,1,1,0,1,1,0", Totales(descarga, "pacientesTotales", "pacientesDescarga", "pacientesDescOk", "pacientesDescError", "consultasDescarga", "consultasDescOk", "consultasDescError", "visitasDescarga", "visitasDescOk", "visitasDescError"));
+                Assert.Equal("10", Estatus("DPaciente", paciente.cvePaciente));
+                Assert.Equal("10", Estatus("DControl", paciente.cvePaciente));
+                Assert.Equal("10,10", Estatus("DTraFarma", paciente.cvePaciente));
+                Assert.Equal("10,10", Estatus("DTraNoFarma", paciente.cvePaciente));
+                Assert.Equal("10", Estatus("DComplicaciones", paciente.cvePaciente));
+                Assert.Equal("10", Estatus("DResultadoVisDom", paciente.cvePaciente));
+                Assert.Equal("10,10", Estatus("DAntecedentesFam", paciente.cvePaciente));
+                Assert.Equal("10,10", Estatus("DAntecedentesPers", paciente.cvePaciente));
+                DataRow recibido = new bsnPaciente().obtenerDatosPaciente(paciente).Rows[0];
+                Assert.Equal("SOTO VEGA 1.62", recibido["aPaterno"] + " " + recibido["aMaterno"] + " " + recibido["talla"]);
+                foreach (string basal in new[] { "DBasalDM", "DBasalHTA", "DBasalObesidad", "DBasalDislipidemia", "DBasalSM" })
+                    Assert.Equal(1, new bsnControl().tienePadecimiento(paciente.cvePaciente, basal));
+            }
+            finally
+            {
+                servicio.Stop();
+            }
+        }
+
+        // Rows the upload reads but could not convert were left out of the batch while still
+        // counted, so the loop never ended: a baseline stored with no admission date (the screens'
+        // empty date) and a consultation saved through its first part only.
+        [Fact]
+        public void BasalSinFechaYConsultaSinSegundaParteSeSuben()
+        {
+            HttpListener servicio = Servicio();
+            try
+            {
+                BaseDatos.Activada();
+                Paciente paciente = Captura.Registro("ANA", "RIOS", "MAR", 60);
+                Captura.Basales(paciente, DateTime.Today.AddDays(-10), null, null);
+                BBasalDM dm = BBasalDM.getInstance();
+                dm.fecIngreso = new DateTime(1000, 1, 1);
+                Assert.True(new bsnBasales().actualizarBasalDM(dm, paciente.cvePaciente));
+                Captura.ConsultaParte1(paciente, DateTime.Today.AddHours(9));
+
+                DataRow subida = Sincroniza();
+                Assert.Equal("1,1,1,1", Totales(subida, "pacientesTotales", "pacientesEnviados", "consultasTotales", "consultasEnviadas"));
+                Assert.Equal("10", Estatus("DPaciente", paciente.cvePaciente));
+                Assert.Equal("10", Estatus("DControl", paciente.cvePaciente));
+            }
+            finally
+            {
+                servicio.Stop();
+            }
+        }
+
+        // MainWindow's catch: with no service listening the sync throws its message and nothing
+        // local is marked as sent.
+        [Fact]
+        public void SinServicioLaSincronizacionFallaYTodoQuedaPendiente()
+        {
+            Configura(PuertoLibre());
+            BaseDatos.Activada();
+            Paciente paciente = Captura.Completo("LUZ", "MORA", "PAZ", DateTime.Today.AddDays(-20), DateTime.Today.AddDays(-1).AddHours(10));
+            Exception error = Assert.Throws<Exception>(() => new syncSIC().ejecutaProcesoSync());
+            Assert.False(string.IsNullOrEmpty(error.Message));
+            Assert.Equal("1", Estatus("DPaciente", paciente.cvePaciente));
+            Assert.Equal("1", Estatus("DControl", paciente.cvePaciente));
+            Assert.Equal(2, new bsnSincronizar().hayCambiosPendientes());
+            Assert.NotNull(new bsnSincronizar().obtenerDatosDispositivoInstalacion());
+        }
+    }
+}
