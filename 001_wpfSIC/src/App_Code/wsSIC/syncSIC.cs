@@ -14,6 +14,9 @@ namespace wpf_SIC.App_Code.wsSIC
         {
             try
             {
+                // Each run starts its own tallies: the callers reset them only after a success, and a
+                // download target left by a failed run kept the next run's loop waiting for rows.
+                EntidadesSync.Sincronizando.reset();
                 Request r1 = new Request();
 
                 procesaMetodoRegistraDisposInst met1 = new procesaMetodoRegistraDisposInst();
