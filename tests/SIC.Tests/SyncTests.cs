@@ -146,11 +146,13 @@ namespace SIC.Tests
         }
 
         // MainWindow's catch: with no service listening the sync throws its message and nothing
-        // local is marked as sent.
+        // local is marked as sent; pressing Sincronizar again once the service answers ends, even
+        // with the download target a run that failed later (after verificarPacFaltantes) leaves.
         [Fact]
-        public void SinServicioLaSincronizacionFallaYTodoQuedaPendiente()
+        public void SinServicioFallaSinMarcarNadaYElReintentoTermina()
         {
-            Configura(PuertoLibre());
+            int puerto = PuertoLibre();
+            Configura(puerto);
             BaseDatos.Activada();
             Paciente paciente = Captura.Completo("LUZ", "MORA", "PAZ", DateTime.Today.AddDays(-20), DateTime.Today.AddDays(-1).AddHours(10));
             Exception error = Assert.Throws<Exception>(() => new syncSIC().ejecutaProcesoSync());
@@ -159,6 +161,17 @@ namespace SIC.Tests
             Assert.Equal("1", Estatus("DControl", paciente.cvePaciente));
             Assert.Equal(2, new bsnSincronizar().hayCambiosPendientes());
             Assert.NotNull(new bsnSincronizar().obtenerDatosDispositivoInstalacion());
+
+            Sincronizando.getInstance().pacientesDescargar = 1;
+            HttpListener servicio = servicio::SICService.Servicio.Iniciar(puerto);
+            try
+            {
+                Assert.Equal("1,1,0", Totales(Sincroniza(), "pacientesEnviados", "consultasEnviadas", "pacientesDescarga"));
+            }
+            finally
+            {
+                servicio.Stop();
+            }
         }
     }
 }
