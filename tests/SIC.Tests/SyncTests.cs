@@ -76,14 +76,14 @@ namespace SIC.Tests
 
         // Device A uploads a patient with history and baselines, its consultation with drugs,
         // non-drug treatments and complications, and a home visit; device B of the same unit
-        // receives them all and confirms them.
+        // receives them all and confirms them, then receives A's later edit of the patient.
         [Fact]
         public void UnDispositivoSubeYOtroDeLaMismaUnidadRecibeYConfirma()
         {
             HttpListener servicio = Servicio();
             try
             {
-                BaseDatos.Activada("DISPOSITIVO-A");
+                string baseA = BaseDatos.Activada("DISPOSITIVO-A");
                 Paciente paciente = Captura.Completo("RAUL", "SOTO", "VEGA", DateTime.Today.AddDays(-40), DateTime.Today.AddDays(-3).AddHours(15));
                 VisitaDom visita = new VisitaDom { cvePaciente = paciente.cvePaciente, cveVisita = 1, fecVisita = DateTime.Today.AddHours(11), resultadovisita = 1, fecproxcita = new DateTime(1000, 1, 1), observaciones = "Se le encontró", cveEstatus = 1, fecCaptura = DateTime.Now };
                 Assert.True(new bsnVisitaDom().grabarRegistroPacienteVisitaDomiciliaria(visita));
@@ -95,7 +95,7 @@ namespace SIC.Tests
                 Assert.Equal("10", new DataConexion().EjecutaSPConsulta("SELECT accion FROM CJurisdiccionActivador WHERE validado = '1'").Rows[0][0].ToString());
                 Assert.Equal(1, new DataConexion().EjecutaSPConsulta("SELECT clues FROM CUnidadMedica WHERE clues = 'MCSSA000003'").Rows.Count);
 
-                BaseDatos.Activada("DISPOSITIVO-B");
+                string baseB = BaseDatos.Activada("DISPOSITIVO-B");
                 DataRow descarga = Sincroniza();
                 Assert.Equal("0,1,1,0,1,1,0,1,1,0", Totales(descarga, "pacientesTotales", "pacientesDescarga", "pacientesDescOk", "pacientesDescError", "consultasDescarga", "consultasDescOk", "consultasDescError", "visitasDescarga", "visitasDescOk", "visitasDescError"));
                 Assert.Equal("10", Estatus("DPaciente", paciente.cvePaciente));
@@ -110,6 +110,20 @@ namespace SIC.Tests
                 Assert.Equal("SOTO VEGA 1.62", recibido["aPaterno"] + " " + recibido["aMaterno"] + " " + recibido["talla"]);
                 foreach (string basal in new[] { "DBasalDM", "DBasalHTA", "DBasalObesidad", "DBasalDislipidemia", "DBasalSM" })
                     Assert.Equal(1, new bsnControl().tienePadecimiento(paciente.cvePaciente, basal));
+
+                // A edits the patient (registro: status 3 once synced) and replaces its history;
+                // B gets the update and the new history.
+                BaseDatos.Usar(baseA);
+                paciente.domicilioPrimario = "Calle Dos 20";
+                paciente.cveEstatus = string.IsNullOrEmpty(new bsnPaciente().verificarEstatusSincronizacion(paciente)) ? 1 : 3;
+                Assert.True(new bsnPaciente().actualizarRegistroPaciente(paciente));
+                Captura.Antecedentes(paciente, DateTime.Today.AddDays(-40), new[] { 9 }, new[,] { { 3, 2 } });
+                Assert.Equal("1,1", Totales(Sincroniza(), "pacientesTotales", "pacientesEnviados"));
+                BaseDatos.Usar(baseB);
+                Assert.Equal("1,1", Totales(Sincroniza(), "pacientesDescarga", "pacientesDescOk"));
+                Assert.Equal("Calle Dos 20", new bsnPaciente().obtenerDatosPaciente(paciente).Rows[0]["domicilioPrimario"]);
+                Assert.Equal("10", Estatus("DAntecedentesFam", paciente.cvePaciente));
+                Assert.Equal("10", Estatus("DAntecedentesPers", paciente.cvePaciente));
             }
             finally
             {
