@@ -2,6 +2,7 @@ extern alias servicio;
 
 using System;
 using System.Data;
+using System.Data.OleDb;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -65,7 +66,7 @@ namespace SIC.Tests
 
         private static string Estatus(string tabla, string cvePaciente)
         {
-            DataTable filas = new DataConexion().EjecutaSPConsulta("SELECT cveEstatus FROM " + tabla + " WHERE cvePaciente = '" + cvePaciente + "'");
+            DataTable filas = new DataConexion().EjecutaSPconParametros("SELECT cveEstatus FROM " + tabla + " WHERE cvePaciente = @cvePaciente", new[] { new OleDbParameter("@cvePaciente", cvePaciente) });
             return string.Join(",", filas.Rows.Cast<DataRow>().Select(f => f[0].ToString()));
         }
 
@@ -92,8 +93,8 @@ namespace SIC.Tests
                 Assert.Equal("1,1,0,1,1,0,1,1,0,0,0,0", Totales(subida, "pacientesTotales", "pacientesEnviados", "pacientesEnviadosError", "consultasTotales", "consultasEnviadas", "consultasEnviadasError", "visitasTotales", "visitasEnviadas", "visitasEnviadasError", "pacientesDescarga", "consultasDescarga", "visitasDescarga"));
                 foreach (string tabla in new[] { "DPaciente", "DControl", "DTraFarma", "DTraNoFarma", "DComplicaciones", "DResultadoVisDom", "DAntecedentesFam", "DAntecedentesPers" })
                     Assert.All(Estatus(tabla, paciente.cvePaciente).Split(','), e => Assert.Equal("10", e));
-                Assert.Equal("10", new DataConexion().EjecutaSPConsulta("SELECT accion FROM CJurisdiccionActivador WHERE validado = '1'").Rows[0][0].ToString());
-                Assert.Equal(1, new DataConexion().EjecutaSPConsulta("SELECT clues FROM CUnidadMedica WHERE clues = 'MCSSA000003'").Rows.Count);
+                Assert.Null(new bsnSincronizar().obtenerDatosDispositivoInstalacion());
+                Assert.Equal("MCSSA000003", new bsnAcceso().cargaUnidadesxJurisdiccion("15", "3").Rows[0]["clues"]);
 
                 string baseB = BaseDatos.Activada("DISPOSITIVO-B");
                 DataRow descarga = Sincroniza();
