@@ -168,3 +168,76 @@ DP.cveEstatusSis AS SIS, IIf(DC.cveMotivoBaja Is Null, -1, DC.cveMotivoBaja) AS 
 FROM (DPaciente AS DP LEFT JOIN (SELECT cvePaciente, Max(cveCita) AS cita FROM DControl GROUP BY cvePaciente) AS U
 ON DP.cvePaciente = U.cvePaciente)
 LEFT JOIN DControl AS DC ON (U.cvePaciente = DC.cvePaciente AND U.cita = DC.cveCita);
+
+-- Saved queries of the reports (bsnReportes). Flags are 1 or 0, and codes keep -1 for "not captured".
+-- rpacientesbasales: a patient with at least one consultation and the baseline of each of his diseases.
+CREATE VIEW rpacientesbasales AS
+SELECT DP.cvePaciente, DP.nombre, DP.aPaterno, DP.aMaterno, DP.edad, DP.cveSexo, DP.talla,
+DM.fecIngreso AS fecIngresodm, DM.aniosEvoluc AS aniosEvolucdm, DM.tipo, DM.glucemia, DM.hbA1c1,
+HTA.fecIngreso AS fecIngresohta, HTA.aniosEvoluc AS aniosEvoluchta, HTA.sistolica, HTA.diastolica,
+OBE.fecIngreso AS fecIngresoobe, OBE.aniosEvoluc AS aniosEvolucobe, OBE.peso, OBE.imc, OBE.cc,
+DIS.fecIngreso AS fecIngresoDislip, DIS.aniosEvoluc AS aniosEvolucDislip, DIS.colesTotal, DIS.colesLDL, DIS.colesHDL, DIS.trigliceridos,
+SM.fecIngreso AS fecIngresosm, SM.aniosEvoluc AS aniosEvolucsm, DP.clues
+FROM ((((DPaciente AS DP LEFT JOIN DBasalDM AS DM ON DP.cvePaciente = DM.cvePaciente)
+LEFT JOIN DBasalHTA AS HTA ON DP.cvePaciente = HTA.cvePaciente)
+LEFT JOIN DBasalObesidad AS OBE ON DP.cvePaciente = OBE.cvePaciente)
+LEFT JOIN DBasalDislipidemia AS DIS ON DP.cvePaciente = DIS.cvePaciente)
+LEFT JOIN DBasalSM AS SM ON DP.cvePaciente = SM.cvePaciente
+WHERE DP.cvePaciente In (SELECT cvePaciente FROM DControl);
+
+-- RPACIENTESCITAS: each consultation, with its number of non-drug treatments, drugs and complications.
+CREATE VIEW RPACIENTESCITAS AS
+SELECT DC.cvePaciente, DC.cveCita, DC.fecCita, DC.peso, DC.imc, DC.preobesidad, DC.cc, DC.sistolica, DC.diastolica, DC.glucemia, DC.cveMedicion,
+DC.hbA1c1, DC.fondoOjo, DC.revisPies, DC.colesTotal, DC.colesLDL, DC.colesHDL, DC.trigliceridos, DC.albuminuria, DC.creatinina,
+DC.controlDM, DC.controlHTA, DC.controlObesidad, DC.controlDislip, DC.controlSindrome,
+(SELECT Count(*) FROM DTraNoFarma AS N WHERE N.cvePaciente = DC.cvePaciente AND N.cveCita = DC.cveCita) AS noFarma,
+(SELECT Count(*) FROM DTraFarma AS F WHERE F.cvePaciente = DC.cvePaciente AND F.cveCita = DC.cveCita) AS farma,
+DC.numSesionesGAM AS gam,
+(SELECT Count(*) FROM DComplicaciones AS C WHERE C.cvePaciente = DC.cvePaciente AND C.cveCita = DC.cveCita) AS comp,
+DC.gradoTabaco, DC.cveReferencia, DC.cveMotivoBaja, DC.influenza, DP.clues
+FROM DControl AS DC INNER JOIN DPaciente AS DP ON DC.cvePaciente = DP.cvePaciente;
+
+-- RPACIENTESNOMINALFINAL: each consultation with the patient, his diseases (has a baseline row) and his
+-- status as CEstatusPaciente codes it: 4 Baja (a discharge reason), 2 Reingreso (a readmission date),
+-- 1 Ingreso (first consultation), 3 En tratamiento. FecCita is the day of the consultation.
+CREATE VIEW RPACIENTESNOMINALFINAL AS
+SELECT DP.cvePaciente, DP.nombre, DP.aPaterno, DP.aMaterno,
+IIf(R.cveMotivoBaja > 0, 4, IIf(DP.fecReingreso Is Not Null, 2, IIf(R.cveCita = 1, 1, 3))) AS estatus, DP.edad, DP.cveSexo,
+IIf(DP.cvePaciente In (SELECT cvePaciente FROM DBasalDM), 1, 0) AS diabeticos,
+IIf(DP.cvePaciente In (SELECT cvePaciente FROM DBasalHTA), 1, 0) AS hipertensos,
+IIf(DP.cvePaciente In (SELECT cvePaciente FROM DBasalObesidad), 1, 0) AS obe,
+IIf(DP.cvePaciente In (SELECT cvePaciente FROM DBasalDislipidemia), 1, 0) AS dislip,
+IIf(DP.cvePaciente In (SELECT cvePaciente FROM DBasalSM), 1, 0) AS sindrome,
+R.cveCita, DateValue(R.fecCita) AS FecCita, R.peso, R.imc, R.preobesidad, R.cc, R.sistolica, R.diastolica, R.glucemia, R.cveMedicion, R.hbA1c1,
+R.fondoOjo, R.revisPies, R.colesTotal, R.colesLDL, R.colesHDL, R.trigliceridos, R.albuminuria, R.creatinina,
+R.controlDM, R.controlHTA, R.controlObesidad, R.controlDislip, R.controlSindrome, R.noFarma, R.farma AS medicamentos, R.gam, R.comp AS complicaciones,
+R.gradoTabaco, R.cveReferencia, R.cveMotivoBaja, R.influenza, DP.clues
+FROM DPaciente AS DP INNER JOIN RPACIENTESCITAS AS R ON DP.cvePaciente = R.cvePaciente;
+
+-- RPACIENTESNOMINALFINALULTIMACITA: the same, for the last consultation of each patient only.
+CREATE VIEW RPACIENTESNOMINALFINALULTIMACITA AS
+SELECT N.* FROM RPACIENTESNOMINALFINAL AS N INNER JOIN (SELECT cvePaciente, Max(cveCita) AS cita FROM DControl GROUP BY cvePaciente) AS U
+ON (N.cvePaciente = U.cvePaciente AND N.cveCita = U.cita);
+
+-- RPACIENTESENCABEZADO: the patient's status (esis, as in the nominal report) and his latest consultation date.
+CREATE VIEW RPACIENTESENCABEZADO AS
+SELECT U.cvePaciente AS cvePacient, U.estatus AS esis, U.clues, M.maxFecCita
+FROM RPACIENTESNOMINALFINALULTIMACITA AS U INNER JOIN (SELECT cvePaciente, Max(fecCita) AS maxFecCita FROM DControl GROUP BY cvePaciente) AS M
+ON U.cvePaciente = M.cvePaciente;
+
+-- RUNEMEPACIENTESFINAL, 2 and 3: the first, second and third consultations (CTipoConsultaUNEME), with the
+-- patient's address and phones.
+CREATE VIEW RUNEMEPACIENTESFINAL AS
+SELECT N.*, DP.domicilioPrimario AS domicilioprimario, DP.domicilioSecundario AS domiciliosecundario, DP.telefonoFijo AS telefonofijo, DP.telefono AS celular, DP.email
+FROM RPACIENTESNOMINALFINAL AS N INNER JOIN DPaciente AS DP ON N.cvePaciente = DP.cvePaciente
+WHERE N.cveCita = 1;
+
+CREATE VIEW RUNEMEPACIENTESFINAL2 AS
+SELECT N.*, DP.domicilioPrimario AS domicilioprimario, DP.domicilioSecundario AS domiciliosecundario, DP.telefonoFijo AS telefonofijo, DP.telefono AS celular, DP.email
+FROM RPACIENTESNOMINALFINAL AS N INNER JOIN DPaciente AS DP ON N.cvePaciente = DP.cvePaciente
+WHERE N.cveCita = 2;
+
+CREATE VIEW RUNEMEPACIENTESFINAL3 AS
+SELECT N.*, DP.domicilioPrimario AS domicilioprimario, DP.domicilioSecundario AS domiciliosecundario, DP.telefonoFijo AS telefonofijo, DP.telefono AS celular, DP.email
+FROM RPACIENTESNOMINALFINAL AS N INNER JOIN DPaciente AS DP ON N.cvePaciente = DP.cvePaciente
+WHERE N.cveCita = 3;

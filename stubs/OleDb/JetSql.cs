@@ -3,8 +3,8 @@
 // - text rewrites: DELETE * FROM, SELECT [DISTINCT] TOP n (as LIMIT n), ISNULL(x) as a function,
 //   IIf with an empty last argument (Null), #MM/dd/yyyy# literals, and in CREATE TABLE the
 //   COUNTER type and case-insensitive TEXT columns (COLLATE NOCASE);
-// - user functions Format and CDate with Access semantics, IsNull, and a LIKE and NOCASE that
-//   ignore case beyond ASCII, as Jet's text comparison does;
+// - user functions Format, CDate and DateValue with Access semantics, IsNull, and a LIKE and
+//   NOCASE that ignore case beyond ASCII, as Jet's text comparison does;
 // - column types of the results as Jet gives them (Int32, Double, DateTime, String).
 //
 // Dates: a DATETIME value is stored as text "yyyy-MM-dd HH:mm:ss", which sorts and compares as
@@ -38,6 +38,7 @@ namespace System.Data.OleDb
                 : Regex.IsMatch(value, "^" + Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$", Ci | RegexOptions.Singleline | RegexOptions.CultureInvariant) ? 1 : 0);
             con.CreateFunction("Format", (object value, string format) => Format(value, format ?? string.Empty));
             con.CreateFunction("CDate", (object value) => value == null ? null : ToDate(value).ToString(Stored, Inv));
+            con.CreateFunction("DateValue", (object value) => value == null ? null : ToDate(value).Date.ToString(Stored, Inv));
             con.CreateFunction("IsNull", (object value) => value == null ? -1 : 0);
         }
 
