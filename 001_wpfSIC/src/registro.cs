@@ -212,6 +212,7 @@ namespace wpf_SIC {
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void btnVerHistorico_Click(object sender, RoutedEventArgs e) {
+            new ResultadoBusquedaHisto().Show();
             repPacienteCaptura reporte = new repPacienteCaptura();
             reporte.ShowDialog();
         }

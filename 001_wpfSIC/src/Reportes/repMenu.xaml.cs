@@ -45,6 +45,16 @@ namespace wpf_SIC.Reportes
             btnRep1Agregado.IsEnabled = true;
             btnRep3Referencia.IsEnabled = true;
         }
+
+        private void btnRepPadecimiento_Click(object sender, RoutedEventArgs e)
+        {
+            new repPacientePadecimiento().ShowDialog();
+        }
+
+        private void btnRepVisitaDomiciliaria_Click(object sender, RoutedEventArgs e)
+        {
+            new repVisitaDomiciliaria().ShowDialog();
+        }
         #endregion
 
 

@@ -25,8 +25,8 @@ namespace wpf_SIC.Reportes
             Paciente objPaciente = Paciente.getInstance();
             cvePaciente = objPaciente.cvePaciente;
             tVerReporte = new Thread(new ThreadStart(verReportePaciente));
-            tVerReporte.Start();
             _isprocesingReport = true;
+            tVerReporte.Start();
             progressBar1.Visibility = Visibility.Visible;
             tprogrssBar = new Thread(delegate () { ActualizaProgess(); });
             tprogrssBar.Start();
@@ -46,8 +46,8 @@ namespace wpf_SIC.Reportes
         private void ActualizaProgess()
         {
             double ValorProgress = 0;
-            // The loop polls _isprocesingReport, which the report thread sets to false on success,
-            // on error and never on the empty-data path.
+            // The loop polls _isprocesingReport, which the report thread sets to false on every
+            // path: success, error, no data and no patient key.
             while (_isprocesingReport)
             {
 
@@ -77,8 +77,7 @@ namespace wpf_SIC.Reportes
 
         void verReportePaciente()
         {
-            // With no patient key nothing loads and the flag stays set, so the progress loop does
-            // not stop.
+            // With no patient key nothing loads, and the flag is cleared after the block.
             if (!String.IsNullOrEmpty(cvePaciente))
             {
                 try
@@ -92,6 +91,7 @@ namespace wpf_SIC.Reportes
                     // verifica que el resulset regrese registros...
                     if (dtReportePaciente.Rows.Count == 0 && dtReportePaciente.Rows.Count == 0)
                     {
+                        _isprocesingReport = false;
                         MessageBox.Show("No existe información de pacientes registrados en la base de datos local o no tiene registrada al menos una cita.", "SIC v3.0", MessageBoxButton.OK, MessageBoxImage.Information);
 
                         rptViewerReportePac.Clear();
@@ -135,6 +135,7 @@ namespace wpf_SIC.Reportes
                     _isprocesingReport = false;
                 }
             }
+            _isprocesingReport = false;
         }
 
         private void rptViewerReportePac_Load(object sender, EventArgs e)

@@ -111,7 +111,11 @@ namespace wpf_SIC.Reportes
                 {
                     this.rptViewer.LocalReport.DataSources.Clear();
 
-                    DataTable dtPacientes = null;
+                    // The last consultation of the patients with the chosen condition; a control
+                    // key keeps those whose control of that condition (1 C, 2 NC) matches it.
+                    DataTable dtPacientes = new bsnReportes().reporteNominal(varGlobales.clue, "2", padecimiento, string.Empty, string.Empty, false, string.Empty, string.Empty);
+                    if (control != string.Empty)
+                        dtPacientes = new DataView(dtPacientes, new[] { "", "controlHTA", "controlDislip", "controlObesidad", "controlSindrome", "controlDM" }[Convert.ToInt32(padecimiento)] + " = " + control, null, DataViewRowState.CurrentRows).ToTable();
                     this.rptViewer.LocalReport.DataSources.Clear();
 
                     if (dtPacientes.Rows.Count == 0 && dtPacientes.Rows.Count == 0)

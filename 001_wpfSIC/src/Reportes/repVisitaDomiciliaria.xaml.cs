@@ -113,18 +113,20 @@ namespace wpf_SIC.Reportes
                     {
                         rptViewer.LocalReport.DataSources.Clear();
 
-                        DataTable dtPacientesBaseGeneral = new DataTable();
+                        DataTable dtPacientesBaseGeneral = new App_Code.Business.bsnReportes().reporteVisitaDomiciliaria(varGlobales.clue);
 
                         rptViewer.LocalReport.DataSources.Clear();
 
                         if (dtPacientesBaseGeneral.Rows.Count == 0 && dtPacientesBaseGeneral.Rows.Count == 0)
                         {
+                            _isprocesingReport = false;
                             MessageBox.Show("No existe información de pacientes", "Mensaje", MessageBoxButton.OK, MessageBoxImage.Information);
                             rptViewer.Clear();
+                            return;
                         }
 
                     
-                        if (Convert.ToInt32(cita) == 1) //casos que vayan primero a cita
+                        if (cita == "1") //casos que vayan primero a cita
                         {
                             DataTable tablaGenerada = dtPacientesBaseGeneral.Clone();
                             DataRow[] foundRows;

@@ -121,6 +121,35 @@ namespace wpf_SIC.App_Code.Business
             return sqlDT;
         }
 
+        /// <summary>
+        /// Patients of one unit for the home-visit report: contact data, the status of the report
+        /// header (eSis) and the SIS status, by which the window picks the rows to visit.
+        /// </summary>
+        public System.Data.DataTable reporteVisitaDomiciliaria(string clues)
+        {
+            try
+            {
+                consulta = new StringBuilder();
+                datacon = new DataConexion();
+
+                consulta.Append("select DP.cvePaciente, DP.nombre, DP.aPaterno, DP.aMaterno, DP.edad, DP.domicilioPrimario, DP.domicilioSecundario, ");
+                consulta.Append("DP.telefono, DP.telefonoFijo, rep.esis as eSis, DP.cveEstatusSis, rep.maxFecCita ");
+                consulta.Append("from RPACIENTESENCABEZADO rep inner join DPaciente DP on rep.cvePacient = DP.cvePaciente ");
+                consulta.Append("where rep.clues = @clues order by DP.aPaterno ");
+
+                parametersOleDb = new System.Data.OleDb.OleDbParameter[1];
+                parametersOleDb[0] = new System.Data.OleDb.OleDbParameter("@clues", clues);
+
+                sqlDT = datacon.EjecutaSPconParametros(consulta.ToString(), parametersOleDb);
+            }
+            catch (Exception ex)
+            {
+                string msg = ex.Message.ToString();
+            }
+
+            return sqlDT;
+        }
+
         #endregion
 
         #region Reporte Nominales y Criterios
