@@ -32,7 +32,7 @@ namespace SIC.Tests
             VariablesGlobales.certificadoCliente = Path.Combine(AppContext.BaseDirectory, "servidor.cer");
             VariablesGlobales.llavePrivada = Path.Combine(AppContext.BaseDirectory, "cliente.p12");
             VariablesGlobales.passwordLlavePrivada = "sicdev";
-            VariablesGlobales.direccionLog = Path.GetTempPath();
+            VariablesGlobales.direccionLog = Path.Combine(Path.GetTempPath(), "sic-sync-");
         }
 
         // The stand-in on a free port of this machine, with empty storage.
