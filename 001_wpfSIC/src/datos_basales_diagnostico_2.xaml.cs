@@ -55,6 +55,12 @@ namespace wpf_SIC
                     cargaBasalDislip(dtBasalDislip);
                     datosPaciente.existeBasalDislipidemia = true;
                 }
+                DataTable dtBasalSM = bsnBasal.obtenerBasalSM(datosPaciente.cvePaciente);
+                // existeBasalSM does the same for the metabolic syndrome record.
+                if (dtBasalSM != null && dtBasalSM.Rows.Count > 0)
+                {
+                    datosPaciente.existeBasalSM = true;
+                }
                 calcularSindromeMetabolico(datosPaciente.cvePaciente);
             }
             if (!string.IsNullOrEmpty(datosPaciente.cvePaciente))
