@@ -79,7 +79,7 @@ namespace wpf_SIC
         /// <summary>
         /// Saves the visit with the next visit number and status 1 (to upload). A discharge reason
         /// marks the patient as discharged (cveEstatusSis 3, as citasPte2 does) and is written on
-        /// the patient's latest consultation.
+        /// the patient's latest consultation; a patient with no consultation is not discharged.
         /// </summary>
         private void btnGrabar_Click(object sender, RoutedEventArgs e)
         {
@@ -91,6 +91,14 @@ namespace wpf_SIC
             }
             try
             {
+                // A discharge reason needs the latest consultation: without one nothing is written.
+                int baja = Convert.ToInt32(cmbBaja.SelectedValue);
+                int cveCita = new bsnPaciente().ultimaCita(visita.cvePaciente);
+                if (baja > 0 && cveCita == 0)
+                {
+                    MessageBox.Show("El paciente no tiene consultas registradas; no es posible darlo de baja.", "SIC v3.0", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
+                }
                 bsnVisitaDom bsnVisita = new bsnVisitaDom();
                 visita.cveVisita = bsnVisita.obtenerConsecutivoVisita(visita);
                 visita.fecVisita = dpFecVisita.SelectedDate.Value;
@@ -103,12 +111,10 @@ namespace wpf_SIC
 
                 if (bsnVisita.grabarRegistroPacienteVisitaDomiciliaria(visita))
                 {
-                    int baja = Convert.ToInt32(cmbBaja.SelectedValue);
                     if (baja > 0)
                     {
                         visita.cveEstatusSis = 3;
                         bsnVisita.actualizarEstatusSIS(visita);
-                        int cveCita = bsnVisita.obtenerMaxCita(visita);
                         bsnVisita.actualizaMotivoBajaUltimaConsulta(visita.cvePaciente, cveCita, baja);
                     }
                     MessageBox.Show("Se registró exitosamente la visita domiciliaria del paciente.", "SIC v3.0", MessageBoxButton.OK, MessageBoxImage.Asterisk);

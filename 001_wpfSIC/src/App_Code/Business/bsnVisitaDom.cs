@@ -173,8 +173,8 @@ namespace wpf_SIC.App_Code.Business
 
 
         /// <summary>
-        /// Meant to take the cveCita from obtenerMaxCita, so the discharge reason lands on the
-        /// latest appointment only.
+        /// Takes the latest cveCita (VisitaDomiciliaria passes bsnPaciente.ultimaCita), so the
+        /// discharge reason lands on the latest appointment only.
         /// </summary>
         public bool actualizaMotivoBajaUltimaConsulta(string cvePaciente, int cveCita, int motivoBaja )
         {
