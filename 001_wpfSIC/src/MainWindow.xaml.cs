@@ -160,9 +160,10 @@ namespace wpf_SIC
 
         private void btnRegistro_Click(object sender, RoutedEventArgs e)
         {
-            // Clears the shared patient state so the new window does not open on the previous
-            // patient.
+            // Clears the shared patient and homonym state so the new window does not open on the
+            // previous patient.
             Paciente.reset();
+            Homonimo.reset();
             registro ventanaRegistro = new registro();
             ventanaRegistro.Show();
         }
