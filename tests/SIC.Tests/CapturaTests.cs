@@ -150,7 +150,8 @@ namespace SIC.Tests
         }
 
         // datos_basales_diagnostico_2.btnGrabar_Click: dyslipidemia; with three diseases the
-        // metabolic syndrome is saved, with fewer a stored one is removed.
+        // metabolic syndrome is saved (once, also when the step is reopened and saved again),
+        // with fewer a stored one is removed.
         [Fact]
         public void DislipidemiaYSindromeMetabolicoConTresPadecimientos()
         {
@@ -158,6 +159,7 @@ namespace SIC.Tests
             Paciente tres = Captura.Registro("ELSA", "NAVA", "PAZ", 61);
             Captura.Antecedentes(tres, Ingreso, new[] { 9 }, new[,] { { 3, 2 } });
             Captura.Basales(tres, Ingreso, Ingreso.AddDays(3), null);
+            Captura.Dislipidemia(tres, Ingreso);
             Captura.Dislipidemia(tres, Ingreso);
             bsnBasales basales = new bsnBasales();
             Assert.Equal(3, Convert.ToInt32(basales.esSindromeMetabolico(tres.cvePaciente).Rows[0][0]));
@@ -193,6 +195,9 @@ namespace SIC.Tests
             cita.LtraNoFarma = new List<tratamientoNoFarmacologico> { new tratamientoNoFarmacologico { cveTrataNoFarma = 3 } };
             Assert.True(control.actualizarCitaPte1(cita, paciente));
             Assert.True(control.actualizarListas(cita, paciente, "DTraNoFarma"));
+            // citasPte2 opens on the part 1 just saved: cargaPte2Cita reads both flags with a bare Convert.
+            DataTable carga = control.obtenerCitaPte2(paciente);
+            Assert.Equal(new[] { 0, 0 }, new[] { Convert.ToInt32(carga.Rows[0]["influenza"]), Convert.ToInt32(carga.Rows[0]["numSesionesGAM"]) });
             Captura.ConsultaParte2(paciente, cita);
 
             DataTable parte1 = control.obtenerCitaPte1(paciente);
@@ -241,13 +246,15 @@ namespace SIC.Tests
             Assert.Equal(1, negocio.existePaciente(paciente.cvePaciente));
         }
 
-        // VisitaDomiciliaria: combos, Buscar, pick, Grabar with a discharge reason.
+        // VisitaDomiciliaria: combos, Buscar, pick, Grabar with a discharge reason, which goes on
+        // the latest consultation; for a patient with none (ultimaCita 0) Grabar writes nothing.
         [Fact]
         public void VisitaDomiciliariaConMotivoDeBaja()
         {
             BaseDatos.Activada();
-            Paciente paciente = Captura.Completo("OLGA", "CRUZ", "REAL", Ingreso, DateTime.Today.AddDays(-5).AddHours(9));
             bsnPaciente negocio = new bsnPaciente();
+            Assert.Equal(0, negocio.ultimaCita(Captura.Registro("OLGA", "NIETO", "REAL", 40).cvePaciente));
+            Paciente paciente = Captura.Completo("OLGA", "CRUZ", "REAL", Ingreso, DateTime.Today.AddDays(-5).AddHours(9));
             Assert.Equal(3, negocio.obtieneresultadovisita().Rows.Count);
             Assert.Equal(6, negocio.obtieneMotivoBaja().Rows.Count);
             Paciente.reset();
@@ -269,7 +276,7 @@ namespace SIC.Tests
             Assert.True(visitas.grabarRegistroPacienteVisitaDomiciliaria(visita));
             visita.cveEstatusSis = 3;
             Assert.True(visitas.actualizarEstatusSIS(visita));
-            Assert.True(visitas.actualizaMotivoBajaUltimaConsulta(visita.cvePaciente, visitas.obtenerMaxCita(visita), 1));
+            Assert.True(visitas.actualizaMotivoBajaUltimaConsulta(visita.cvePaciente, negocio.ultimaCita(visita.cvePaciente), 1));
 
             syncVisitaDomiciliaria guardada = new bsnSincronizar().obtenerVisitasNuevas().Single();
             Assert.Equal(1, guardada.cveVisDom);
