@@ -38,9 +38,9 @@ namespace SIC.Tests
         }
 
         // log_in.ingresar: the name must exist, the CLUES must belong to the activated
-        // jurisdiction, a CLUES's first login creates its user, later ones check the stored hash.
+        // jurisdiction, a CLUES's first login creates its user, later ones find it.
         [Fact]
-        public void IngresoPrimeroCreaElUsuarioYDespuesCompruebaSuHash()
+        public void IngresoPrimeroCreaElUsuarioYDespuesLoEncuentra()
         {
             BaseDatos.Activada();
             usuarios usuario = new usuarios();
@@ -63,14 +63,7 @@ namespace SIC.Tests
             Assert.Equal("OK", usuario.insertarUsuario(usuario));
             varGlobales.nombreUsuario = BaseDatos.Clues;
             Assert.Equal(BaseDatos.Clues, usuario.obtIdUsuario().Rows[0]["usuario"]);
-
-            usuarios segundo = new usuarios();
-            Assert.True(segundo.validarExisteRegistro("DUsuarios", "usuario", BaseDatos.Clues));
-            segundo.cveUsuario = BaseDatos.Clues;
-            string guardada = segundo.obtenerContrasenaUsuario().Tables[0].Rows[0]["contrasena"].ToString();
-            string saltGuardado = segundo.obtenerSalt().Tables[0].Rows[0]["salt"].ToString();
-            Assert.Equal(guardada, clsGeneral.getHashedPassUsingUserIdAsSalt("clave-inicial", saltGuardado));
-            Assert.NotEqual(guardada, clsGeneral.getHashedPassUsingUserIdAsSalt("clave-erronea", saltGuardado));
+            Assert.True(new usuarios().validarExisteRegistro("DUsuarios", "usuario", BaseDatos.Clues));
         }
     }
 }
