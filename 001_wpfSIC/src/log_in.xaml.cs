@@ -44,7 +44,10 @@ namespace wpf_SIC {
         {
             ingresar();
             // Un ingreso fallido deja la ventana visible y abierta, como con la tecla Enter.
-            if (this.IsVisible) return;
+            if (this.IsVisible)
+            {
+                return;
+            }
 
             //reset todos los objetos con variables estáticas (singleton)
             App_Code.Entidades.Paciente.reset();

@@ -212,7 +212,8 @@ namespace wpf_SIC {
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void btnVerHistorico_Click(object sender, RoutedEventArgs e) {
-            new ResultadoBusquedaHisto().Show();
+            ResultadoBusquedaHisto historico = new ResultadoBusquedaHisto();
+            historico.Show();
             repPacienteCaptura reporte = new repPacienteCaptura();
             reporte.ShowDialog();
         }

@@ -48,12 +48,14 @@ namespace wpf_SIC.Reportes
 
         private void btnRepPadecimiento_Click(object sender, RoutedEventArgs e)
         {
-            new repPacientePadecimiento().ShowDialog();
+            repPacientePadecimiento frm = new repPacientePadecimiento();
+            frm.ShowDialog();
         }
 
         private void btnRepVisitaDomiciliaria_Click(object sender, RoutedEventArgs e)
         {
-            new repVisitaDomiciliaria().ShowDialog();
+            repVisitaDomiciliaria frm = new repVisitaDomiciliaria();
+            frm.ShowDialog();
         }
         #endregion
 

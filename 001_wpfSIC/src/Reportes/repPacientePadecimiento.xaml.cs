@@ -115,7 +115,30 @@ namespace wpf_SIC.Reportes
                     // key keeps those whose control of that condition (1 C, 2 NC) matches it.
                     DataTable dtPacientes = new bsnReportes().reporteNominal(varGlobales.clue, "2", padecimiento, string.Empty, string.Empty, false, string.Empty, string.Empty);
                     if (control != string.Empty)
-                        dtPacientes = new DataView(dtPacientes, new[] { "", "controlHTA", "controlDislip", "controlObesidad", "controlSindrome", "controlDM" }[Convert.ToInt32(padecimiento)] + " = " + control, null, DataViewRowState.CurrentRows).ToTable();
+                    {
+                        string columnaControl = string.Empty;
+                        switch (padecimiento)
+                        {
+                            case "1":
+                                columnaControl = "controlHTA";
+                                break;
+                            case "2":
+                                columnaControl = "controlDislip";
+                                break;
+                            case "3":
+                                columnaControl = "controlObesidad";
+                                break;
+                            case "4":
+                                columnaControl = "controlSindrome";
+                                break;
+                            case "5":
+                                columnaControl = "controlDM";
+                                break;
+                            default:
+                                break;
+                        }
+                        dtPacientes = new DataView(dtPacientes, columnaControl + " = " + control, null, DataViewRowState.CurrentRows).ToTable();
+                    }
                     this.rptViewer.LocalReport.DataSources.Clear();
 
                     if (dtPacientes.Rows.Count == 0 && dtPacientes.Rows.Count == 0)

@@ -74,7 +74,10 @@ namespace wpf_SIC.App_Code.Entidades
 
                     if (existeArchivo(rutaPorUser))
                     {
-                        if (existeArchivo(origenDb)) return 1;
+                        if (existeArchivo(origenDb))
+                        {
+                            return 1;
+                        }
                         File.Copy(@rutaPorUser, origenDb, true);
                         return 0;
                     }
