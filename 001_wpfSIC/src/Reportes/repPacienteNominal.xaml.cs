@@ -85,9 +85,14 @@ namespace wpf_SIC.Reportes
                 }
 
                 // The name "dtNominal" must match the dataset name inside the embedded report
-                // definition.
+                // definition; type 3 (the indicators) has its own definition, its columns differ.
+                string reporte = "wpf_SIC.Reportes.repPacienteNominal.rdlc";
+                if (tipoCita == "3")
+                {
+                    reporte = "wpf_SIC.Reportes.repPacienteNominalIndicadores.rdlc";
+                }
                 rptViewer.LocalReport.DataSources.Add(new ReportDataSource("dtNominal", dtNominal));
-                rptViewer.LocalReport.ReportEmbeddedResource = "wpf_SIC.Reportes.repPacienteNominal.rdlc";
+                rptViewer.LocalReport.ReportEmbeddedResource = reporte;
                 rptViewer.LocalReport.Refresh();
                 rptViewer.RefreshReport();
                 rptViewer.ZoomPercent = 80;
