@@ -120,7 +120,8 @@ namespace SIC.Tests
             Assert.Equal(new[] { "2" }, Columna(reportes.reporteNominal(c, "1", "", "", "", false, dia, dia), "cveCita"));
             Assert.Equal(new[] { cve[1] }, Columna(reportes.reporteNominal(c, "1", "", "", "", true, "", ""), "cvePaciente"));
 
-            Campos("repPacienteNominal.rdlc", "dtNominal", todas, indicadores);
+            Campos("repPacienteNominal.rdlc", "dtNominal", todas, ultima);
+            Campos("repPacienteNominalIndicadores.rdlc", "dtNominal", indicadores);
         }
 
         // repPacientePadecimiento: each disease of its combo finds the patients that have it, with
