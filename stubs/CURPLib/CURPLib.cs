@@ -1,8 +1,10 @@
 // Small stand-in for the outside CURP library that the program calls from
 // bsnPaciente.construyeCURP; no package registry serves that library. It builds the 18-character
-// CURP from the public rules. The caller (registro.generaCURP) cleans the inputs and fixes the
-// result afterwards (vowel X, inconvenient words, length repair); that stays with the caller.
+// CURP from the public rules: particles are skipped and a compound given name starting with MARIA
+// or JOSE takes the next word. The caller (registro.generaCURP) cleans the inputs and fixes the
+// result afterwards (moves the vowel X, inconvenient words, length repair); that stays there.
 using System;
+using System.Collections.Generic;
 
 namespace CURPLib
 {
@@ -10,6 +12,8 @@ namespace CURPLib
     {
         const string Vocales = "AEIOU";
         const string Tabla = "0123456789ABCDEFGHIJKLMNÑOPQRSTUVWXYZ";
+        const string Particulas = " DA DAS DE DEL DER DI DIE DD EL LA LOS LAS LE LES MAC MC VAN VON Y ";
+        const string Comunes = " MARIA MA. MA JOSE J. J ";
 
         /// <summary>
         /// Returns the CURP. fecha is "yy/MM/dd", sexo is H or M, entidad is the two-letter state
@@ -17,20 +21,33 @@ namespace CURPLib
         /// </summary>
         public string CURPCompleta(string paterno, string materno, string nombre, string fecha, string sexo, string entidad)
         {
-            paterno = paterno.Trim().ToUpper();
-            materno = materno.Trim().ToUpper();
-            nombre = nombre.Trim().ToUpper();
+            paterno = Palabra(paterno, false);
+            materno = Palabra(materno, false);
+            nombre = Palabra(nombre, true);
             string[] partes = fecha.Split('/');
 
-            string curp = paterno.Substring(0, 1) + PrimeraInterna(paterno, true)
+            // No inner vowel: the X goes fourth, and registro.generaCURP moves it to second place.
+            string vocal = PrimeraInterna(paterno, true);
+            string curp = paterno.Substring(0, 1) + vocal.Replace("X", "")
                 + (materno.Length > 0 ? materno.Substring(0, 1) : "X")
-                + nombre.Substring(0, 1)
+                + nombre.Substring(0, 1) + (vocal == "X" ? "X" : "")
                 + partes[0] + partes[1] + partes[2]
                 + sexo + entidad
                 + PrimeraInterna(paterno, false) + PrimeraInterna(materno, false) + PrimeraInterna(nombre, false);
             // Only two year digits arrive: a year above this year's two digits is taken as 19yy.
             curp += int.Parse(partes[0]) > DateTime.Today.Year % 100 ? "0" : "A";
             return curp + DigitoVerificador(curp);
+        }
+
+        // The word that gives the letters: particles are skipped, and so is a leading MARIA or
+        // JOSE of a compound given name.
+        string Palabra(string texto, bool esNombre)
+        {
+            List<string> palabras = new List<string>(texto.Trim().ToUpper().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+            palabras.RemoveAll(p => Particulas.Contains(" " + p + " "));
+            if (esNombre && palabras.Count > 1 && Comunes.Contains(" " + palabras[0] + " "))
+                palabras.RemoveAt(0);
+            return palabras.Count > 0 ? palabras[0] : texto.Trim().ToUpper();
         }
 
         // The first letter after the first one that is a vowel (or a consonant); X when none.
