@@ -1444,11 +1444,9 @@ namespace wpf_SIC {
 
                         //VERIFICA SI LA CURP GENERADA NO ES PALABRA INCOVENIENTE
                         string palabraSust;
-                        // The four-letter word is built from the raw text fields, not the cleaned
-                        // values: two letters of the paternal surname, one of the maternal surname
-                        // and one of the given name. If a substitute comes back, it replaces the
-                        // first four characters of the key.
-                        palabraSust = new PalabrasIncovenientes().obtenerPalabraSustituida((this.txtPaterno.Text.Substring(0, 2)) + (this.txtMaterno.Text.Substring(0, 1)) + (this.txtNombre.Text.Substring(0, 1)));
+                        // The four-letter word is the key's first four letters. If a substitute
+                        // comes back, it replaces the first four characters of the key.
+                        palabraSust = new PalabrasIncovenientes().obtenerPalabraSustituida(curp.Substring(0, 4));
                         if (!string.IsNullOrEmpty(palabraSust)) {
                             curp = palabraSust + curp.Substring(4, curp.Length - 4);
                         }

@@ -1,9 +1,11 @@
 using RFC;
+using wpf_SIC.App_Code.Business;
+using wpf_SIC.App_Code.Entidades;
 using Xunit;
 
 namespace SIC.Tests
 {
-    // The two public RFC calls: clsRFC for a person, PersonaMoral for a company.
+    // The two public RFC calls: clsRFC for a person, PersonaMoral for a company; and the CURP.
     public class RFCTests
     {
         [Fact]
@@ -26,6 +28,27 @@ namespace SIC.Tests
             Assert.Equal(" LCA880808DCA", moral.RetornaLetrasFinalesRFC("LUIS XIV SA DE CV", "88/08/08"));
             // More than three words: the first three give the letters.
             Assert.StartsWith(" GIM050607", moral.RetornaLetrasFinalesRFC("GRUPO INDUSTRIAL MEXICANO DEL NORTE", "05/06/07"));
+        }
+
+        [Fact]
+        public void CURPComoLaArmaRegistro()
+        {
+            // registro.generaCURP: bsnPaciente.construyeCURP, then its vowel X shift and inconvenient word.
+            string Curp(string paterno, string materno, string nombre, string fecha, string sexo)
+            {
+                string curp = new bsnPaciente().construyeCURP(paterno, materno, nombre, fecha, sexo, "DF");
+                if (paterno.Substring(1).IndexOfAny("AEIOU".ToCharArray()) < 0)
+                    curp = curp.Substring(0, 1) + "X" + curp.Substring(1, 2) + curp.Substring(4);
+                string sust = new PalabrasIncovenientes().obtenerPalabraSustituida(curp.Substring(0, 4));
+                return string.IsNullOrEmpty(sust) ? curp : sust + curp.Substring(4);
+            }
+            // MARIA of a compound name and the particles of a surname are skipped.
+            Assert.Equal("TODG850315MDFRZD02", Curp("TORRES", "DIAZ", "MARIA GUADALUPE", "85/03/15", "M"));
+            Assert.Equal("CURJ700120HDFRMN01", Curp("DE LA CRUZ", "RAMOS", "JUAN", "70/01/20", "H"));
+            // No inner vowel (one X), an inconvenient word (CASTAÑEDA as registro cleans it); the
+            // check digit is the library's, before the fix, so 17 characters are checked.
+            Assert.StartsWith("FXML900202HDFLRS0", Curp("FLYNN", "MORA", "LUIS", "90/02/02", "H"));
+            Assert.StartsWith("BXCA751130MDFRSN0", Curp("BRAVO", "CASTAXEDA", "ANA", "75/11/30", "M"));
         }
     }
 }
