@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 namespace RFC.ConvierteRomanosaLetras
 {
     /// <summary>
@@ -6,11 +8,13 @@ namespace RFC.ConvierteRomanosaLetras
     public class ConvierteRomLetras
     {
         /// <summary>
-        /// Each letter adds its value, or subtracts it when the next letter is worth more, so any
-        /// word of I, V, X, L, C, D and M has a value: "XIV" gives "CATORCE", "CIVIL" gives 153.
+        /// Each letter adds its value, or subtracts it when the next letter is worth more: "XIV"
+        /// gives "CATORCE". A word that is not a well-formed numeral ("CID") comes back unchanged.
         /// </summary>
         public string Convierte(string romano)
         {
+            if (!Regex.IsMatch(romano, "^M{0,3}(CM|CD|D?C{0,3})(XC|XL|L?X{0,3})(IX|IV|V?I{0,3})$"))
+                return romano;
             string letras = "IVXLCDM";
             int[] valores = { 1, 5, 10, 50, 100, 500, 1000 };
             int total = 0;

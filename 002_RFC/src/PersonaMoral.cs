@@ -16,7 +16,7 @@ namespace RFC
         /// <returns></returns>
         public string EliminaPalabras(string razonsocial)
         {
-            string[] palabras = { "EL", "INC", "LA", "S DE RL", "S.", "S.R.L.", "S.", "S.R.L", "RL", "R.L", "SA DE CV", "S.A", "S.A.", "CV", "C.V", "C.V.", "DE", "LOS", "LAS", "LOS", "LAS", "Y", "DEL", "SA", "COMPAÑIA", "CIA", "CIA.", "SOCIEDAD", "SOC", "SOC.", "COOPERATIVA", "AC", "A.C", "P", "A.", "A", "P.", "S", "S.", "C", "C.", "POR", "S EN C", "NC", "N.C", "EN", "PARA", "CON", "POR", "SUS", "AL", "SC", "E", "SCS", "S.C.S", "SCL", "S.C.L", "THE", "SCN", "AND", "OF", "CO", "COMPANY ", "MAC", "MC", "VAN", "VON"};
+            string[] palabras = { "EL", "INC", "LA", "S DE RL", "S.", "S.R.L.", "S.", "S.R.L", "RL", "R.L", "R.L.", "SA DE CV", "S.A", "S.A.", "CV", "C.V", "C.V.", "DE", "LOS", "LAS", "LOS", "LAS", "Y", "DEL", "SA", "COMPAÑIA", "CIA", "CIA.", "SOCIEDAD", "SOC", "SOC.", "COOPERATIVA", "AC", "A.C", "P", "A.", "A", "P.", "S", "S.", "C", "C.", "POR", "S EN C", "NC", "N.C", "EN", "PARA", "CON", "POR", "SUS", "AL", "SC", "E", "SCS", "S.C.S", "SCL", "S.C.L", "THE", "SCN", "AND", "OF", "CO", "COMPANY ", "MAC", "MC", "VAN", "VON"};
             int contador = 0;
             ArrayList rzn = new ArrayList();
             string nuevarzn = null;
@@ -121,9 +121,8 @@ namespace RFC
             {
                 while (apuntador != rzn[contador].ToString().Length)
                 {
-                    // Only the letters I, X, C, M, L, V and D count; a word is converted only when
-                    // every character is one of them, so "CIVIL" counts as Roman but "MIX" does
-                    // too.
+                    // Only the letters I, X, C, M, L, V and D count; a word is sent to the converter
+                    // only when every character is one of them, and "CIVIL" comes back unchanged.
                     var coincidencia = romanosdigitos.Where(u => u == rzn[contador].ToString().ToCharArray()[apuntador].ToString());
 
                     if (coincidencia.Count() > 0)

@@ -28,6 +28,8 @@ namespace SIC.Tests
             Assert.Equal(" LCA880808DCA", moral.RetornaLetrasFinalesRFC("LUIS XIV SA DE CV", "88/08/08"));
             // More than three words: the first three give the letters.
             Assert.StartsWith(" GIM050607", moral.RetornaLetrasFinalesRFC("GRUPO INDUSTRIAL MEXICANO DEL NORTE", "05/06/07"));
+            // CID is not a well-formed Roman numeral: it stays a word.
+            Assert.StartsWith(" FCI050410", moral.RetornaLetrasFinalesRFC("FERRETERIA EL CID S. DE R.L.", "05/04/10"));
         }
 
         [Fact]
