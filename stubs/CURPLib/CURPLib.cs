@@ -28,7 +28,7 @@ namespace CURPLib
 
             // No inner vowel: the X goes fourth, and registro.generaCURP moves it to second place.
             string vocal = PrimeraInterna(paterno, true);
-            string curp = paterno.Substring(0, 1) + vocal.Replace("X", "")
+            string curp = paterno.Substring(0, 1) + (vocal == "X" ? "" : vocal)
                 + (materno.Length > 0 ? materno.Substring(0, 1) : "X")
                 + nombre.Substring(0, 1) + (vocal == "X" ? "X" : "")
                 + partes[0] + partes[1] + partes[2]

@@ -9,11 +9,11 @@
 //
 // Dates: a DATETIME value is stored as text "yyyy-MM-dd HH:mm:ss", which sorts and compares as
 // dates do (MAX(fecCita), BETWEEN #...#). The program writes dates as DateTime values and as
-// strings "dd/MM/yyyy" or "dd/MM/yyyy HH:mm:ss"; like Jet, a string becomes a date only where it goes into a
-// DATETIME column (the INSERT column list or UPDATE SET of the table named), and is kept as
-// written in a TEXT column (e.g. CUnidadMedica.fechaActualizacion, read through CDate). Reading
-// back, DATETIME columns and date expressions (MAX, CDate) come as DateTime, as Jet returns them,
-// so Convert.ToDateTime and DateTime.Parse(value.ToString()) work in any culture.
+// strings "dd/MM/yyyy" or "dd/MM/yyyy HH:mm:ss"; like Jet, a string becomes a date only where it
+// goes into a DATETIME column (the INSERT column list or UPDATE SET of the table named), and is
+// kept as written in a TEXT column (e.g. CUnidadMedica.fechaActualizacion, read through CDate).
+// Reading back, DATETIME columns and date expressions (MAX, CDate) come as DateTime, as Jet
+// returns them, so Convert.ToDateTime and DateTime.Parse(value.ToString()) work in any culture.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
