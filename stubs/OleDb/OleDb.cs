@@ -12,7 +12,7 @@ using Microsoft.Data.Sqlite;
 
 namespace System.Data.OleDb
 {
-    public sealed class OleDbConnection
+    public sealed class OleDbConnection : IDisposable
     {
         private readonly string connectionString;
         internal SqliteConnection sqlite;
@@ -47,6 +47,11 @@ namespace System.Data.OleDb
                 sqlite.Close();
                 sqlite = null;
             }
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
     }
 

@@ -104,7 +104,7 @@ namespace wpf_SIC.App_Code.Business
         /// <summary>
         /// Static and independent of DataConexion, with its own hard-coded connection to the fixed
         /// database file, so it can find the configured path before any other connection exists.
-        /// The connection is never closed here.
+        /// The connection is closed before returning.
         /// </summary>
         public static string recuperaBD()
         {
@@ -113,14 +113,16 @@ namespace wpf_SIC.App_Code.Business
             DataTable consulta = new DataTable();
 
             String constr = @"Provider=Microsoft.Jet.OLEDB.4.0; Data Source=C:\SIC\SIC.mdb; Jet OLEDB:Database Password=YOUR_DB_PASSWORD;";
-            OleDbConnection conn = new OleDbConnection(constr);
-            conn.Open();
+            using (OleDbConnection conn = new OleDbConnection(constr))
+            {
+                conn.Open();
 
-            comm.Connection = conn;
-            comm.CommandType = CommandType.Text;
-            comm.CommandTimeout = 10;
-            comm.CommandText = "select acceso from cbasedatos";
-            consulta.Load(comm.ExecuteReader());
+                comm.Connection = conn;
+                comm.CommandType = CommandType.Text;
+                comm.CommandTimeout = 10;
+                comm.CommandText = "select acceso from cbasedatos";
+                consulta.Load(comm.ExecuteReader());
+            }
 
             // Returns an empty string when CBaseDatos has no rows.
             if (consulta != null && consulta.Rows.Count > 0)
