@@ -32,6 +32,7 @@ namespace wpf_SIC.App_Code.Business
             {
 
                 error.Message.ToString();
+                sqlDT = null;
             }
 
             return sqlDT;
@@ -76,7 +77,7 @@ namespace wpf_SIC.App_Code.Business
             {
                 if (eliminarFamiliares(cvePaciente))
                 {
-                    grabarAntecedentesFamiliares(objFamiliares, cvePaciente);
+                    return grabarAntecedentesFamiliares(objFamiliares, cvePaciente);
                 }
                 return true;
             }
