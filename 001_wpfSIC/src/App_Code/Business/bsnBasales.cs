@@ -60,6 +60,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
@@ -90,6 +91,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
@@ -143,6 +145,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
@@ -199,6 +202,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
@@ -253,6 +257,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
@@ -688,6 +693,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
@@ -750,6 +756,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception e)
             {
                 e.Message.ToString();
+                sqlDT = new DataTable();
             }
 
             return sqlDT;
