@@ -50,6 +50,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception ex)
             {
                 string msg = ex.Message.ToString();
+                sqlDT = null;
             }
 
             return sqlDT;
@@ -237,6 +238,7 @@ namespace wpf_SIC.App_Code.Business
             catch (Exception ex)
             {
                 string msg = ex.Message.ToString();
+                sqlDT = null;
             }
 
             return sqlDT;
