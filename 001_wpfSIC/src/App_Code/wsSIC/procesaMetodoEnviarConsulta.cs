@@ -68,11 +68,12 @@ namespace wpf_SIC.App_Code.wsSIC
 
                 WebResponse wsResponse = wsRequest.GetResponse();
                 string outcome = new StreamReader(wsResponse.GetResponseStream()).ReadToEnd();
+                wsResponse.Close();
                 Response resp = new Response();
                 resp = JsonConvert.DeserializeObject<Response>(outcome);
 
-                // When the server returns any error code, the counters are not updated and
-                // totRegistrosActuales keeps its old value, so the loop sends again.
+                // When the server returns any error code the loop stops instead of sending again
+                // with the same counters.
                 if (resp.header.AerrorCode.Count == 0)
                 {
 
@@ -84,7 +85,7 @@ namespace wpf_SIC.App_Code.wsSIC
 
                     //descifrado de datos
                     String datosResp = Crypto.desencripta_AES(resp.body.datos, Crypto.convierteByteToBase64String(llaveAES));
-                    // An empty decrypted payload also leaves the counters unchanged.
+                    // An empty decrypted payload stops it too.
                     if (!string.IsNullOrEmpty(datosResp))
                     {
                         byte[] datosBytesResp = Convert.FromBase64String(datosResp);
@@ -101,17 +102,15 @@ namespace wpf_SIC.App_Code.wsSIC
                             if (consultaResp.accion == int.Parse(VariablesGlobales.datoSatisfactorio))
                             {
                                 //acción del CRUD
-                                consultasRecibidas = bsSinc.obtenerNumActualConsultaSubida(1) + bsSinc.obtenerNumActualConsultaSubida(2);
+                                consultasRecibidas = bsSinc.obtenerNumActualConsultaSubida(1);
                                 bsSinc.actualizarConsultaSatisfactorio(consultaResp);
-                                // Each success or failure writes the running total plus one into
-                                // its own counter. With 3 successes and 2 failures, the next
-                                // success sets counter 1 to 6, not 4.
+                                // Each success or failure adds one to its own counter.
                                 bsSinc.actualizarConsultaSubida(1, consultasRecibidas + 1);
 
                             }
                             else
                             {
-                                consultasRecibidas = bsSinc.obtenerNumActualConsultaSubida(1) + bsSinc.obtenerNumActualConsultaSubida(2);
+                                consultasRecibidas = bsSinc.obtenerNumActualConsultaSubida(2);
                                 bsSinc.actualizarConsultaSubida(2, consultasRecibidas + 1);
                             }
                         }
@@ -119,7 +118,14 @@ namespace wpf_SIC.App_Code.wsSIC
                         // This sum is the value checked by the loop condition.
                         totRegistrosActuales = bsSinc.obtenerNumActualConsultaSubida(1) + bsSinc.obtenerNumActualConsultaSubida(2);
                     }
-
+                    else
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    break;
                 }
 
             } while (totRegistrosActuales < totRegistrosPend);
