@@ -70,12 +70,13 @@ namespace wpf_SIC.App_Code.wsSIC
                 //Leo la respuesta
                 var response = webRequest.GetResponse();
                 var sr = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                response.Close();
 
                 //Leo el response y checo si no trae errores
                 Response response1 = new Response();
                 response1 = JsonConvert.DeserializeObject<Response>(sr);
 
-                // On a response error totalSincronizados is not updated, so the loop sends again
+                // On a response error or an empty body the loop stops instead of sending again
                 // with the same counters.
                 if (response1.header.AerrorCode.Count == 0)
                 {
@@ -93,7 +94,7 @@ namespace wpf_SIC.App_Code.wsSIC
                         List<PacienteSync> listaRespuesta = res.APaciente;
 
                         // Counter 1 holds successes and counter 2 failures; each patient adds one
-                        // to its counter over the combined total.
+                        // to its own counter.
                         foreach (PacienteSync pac in listaRespuesta)
                         {
                             int totalActual = 0;
@@ -101,15 +102,15 @@ namespace wpf_SIC.App_Code.wsSIC
                             if (pac.accion == int.Parse(VariablesGlobales.datoSatisfactorio))
                             {
                                 // Worked example: with 3 successes and 2 failures stored, a new
-                                // success writes 6 into counter 1, so the counters keep a running
-                                // combined figure rather than separate tallies.
-                                totalActual = (new bsnSincronizar()).obtenerNumActualPacSubida(1) + (new bsnSincronizar()).obtenerNumActualPacSubida(2);
+                                // success writes 4 into counter 1, so the counters keep separate
+                                // tallies.
+                                totalActual = (new bsnSincronizar()).obtenerNumActualPacSubida(1);
                                 (new bsnSincronizar()).actualizarPacientesSatisfactorio(pac.cvePaciente);
                                 (new bsnSincronizar()).actualizarPacSubida(1, totalActual + 1);
                             }
                             else
                             {
-                                totalActual = (new bsnSincronizar()).obtenerNumActualPacSubida(1) + (new bsnSincronizar()).obtenerNumActualPacSubida(2);
+                                totalActual = (new bsnSincronizar()).obtenerNumActualPacSubida(2);
                                 (new bsnSincronizar()).actualizarPacSubida(2, totalActual + 1);
                             }
                         }
@@ -118,6 +119,14 @@ namespace wpf_SIC.App_Code.wsSIC
                         // numPaciente.
                         totalSincronizados = (new bsnSincronizar()).obtenerNumActualPacSubida(1) + (new bsnSincronizar()).obtenerNumActualPacSubida(2);
                     }
+                    else
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    break;
                 }
 
             } while (totalSincronizados < numPaciente);
