@@ -13,7 +13,8 @@ namespace wpf_SIC.App_Code.wsSIC
 {
     /// <summary>
     /// Sends pending home visits to the web service in repeated batches until the local
-    /// uploaded-count reaches the number pending at the start.
+    /// uploaded-count reaches the number pending at the start, or a reply brings an error or no
+    /// data.
     /// </summary>
     class procesaMetodoEnviarVisitaDomiciliaria : IProcesaPeticion
     {
@@ -58,6 +59,7 @@ namespace wpf_SIC.App_Code.wsSIC
                 /*obtengo la respuesta */
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
                 string jsonStringResponse = (new StreamReader(webResponse.GetResponseStream())).ReadToEnd();
+                webResponse.Close();
                 Response response = new Response();
                 response = JsonConvert.DeserializeObject<Response>(jsonStringResponse);
                 /*fin de obtener la respuesta */
@@ -87,15 +89,15 @@ namespace wpf_SIC.App_Code.wsSIC
                             // advance the total and let the loop end.
                             if (visita.accion == int.Parse(VariablesGlobales.datoSatisfactorio))
                             {
-                                visitasSincronizadas = new bsnSincronizar().obtenerNumActualVisitaSubida(1) + new bsnSincronizar().obtenerNumActualVisitaSubida(2);
+                                visitasSincronizadas = new bsnSincronizar().obtenerNumActualVisitaSubida(1);
                                 new bsnSincronizar().actualizarVisitaDomiciliariaSatisfactorio(visita);
-                                // Both counters are read, then one is set to their sum plus one:
-                                // with counter 1 at 3 and counter 2 at 2, counter 1 becomes 6.
+                                // The success counter is read, then set to its value plus one:
+                                // with counter 1 at 3, counter 1 becomes 4.
                                 new bsnSincronizar().actualizarVisitaSubida(1, visitasSincronizadas + 1);
                             }
                             else
                             {
-                                visitasSincronizadas = new bsnSincronizar().obtenerNumActualVisitaSubida(1) + new bsnSincronizar().obtenerNumActualVisitaSubida(2);
+                                visitasSincronizadas = new bsnSincronizar().obtenerNumActualVisitaSubida(2);
                                 new bsnSincronizar().actualizarVisitaSubida(2, visitasSincronizadas + 1);
                             }
                         }
@@ -104,6 +106,14 @@ namespace wpf_SIC.App_Code.wsSIC
                         visitaSincronizadas = new bsnSincronizar().obtenerNumActualVisitaSubida(1) + new bsnSincronizar().obtenerNumActualVisitaSubida(2);
 
                     }
+                    else
+                    {
+                        break;
+                    }
+                }
+                else
+                {
+                    break;
                 }
             } while (visitaSincronizadas < numVisitas);
 
