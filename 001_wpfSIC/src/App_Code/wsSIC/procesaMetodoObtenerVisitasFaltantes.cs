@@ -51,11 +51,13 @@ namespace wpf_SIC.App_Code.wsSIC
             // do-while still sends one request.
             int intTotalVisitasDescargar = objSinc.visitasDescargar;
 
-            // Each pass requests one more batch. It stops only when the stored counters for saved
+            // Each pass requests one more batch. It stops when the stored counters for saved
             // plus failed visits reach the target. A response with errors or an empty batch leaves
-            // the counters as they were, and the loop repeats.
+            // the counters as they were, and the loop ends.
+            int intNumAntes;
             do
             {
+                intNumAntes = intNumDescargados;
                 // Creamos objeto que se va a serializar a JSON para el request
                 // Reinciciamos el objeto de visitas a descargar.
                 objDescargaVis = new reqVisitaDomSync();
@@ -95,8 +97,12 @@ namespace wpf_SIC.App_Code.wsSIC
                 stream.Close();
 
                 // Obtenemos la instancia de nuestra repsuesta del web service
-                WebResponse response = requestWeb.GetResponse();
-                string strResultado = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                string strResultado;
+                using (WebResponse response = requestWeb.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    strResultado = reader.ReadToEnd();
+                }
 
                 Response objResp = new Response();
                 objResp = JsonConvert.DeserializeObject<Response>(strResultado);
@@ -172,7 +178,7 @@ namespace wpf_SIC.App_Code.wsSIC
                 }
                 #endregion
 
-            } while (intNumDescargados < intTotalVisitasDescargar);
+            } while (intNumDescargados < intTotalVisitasDescargar && intNumDescargados > intNumAntes);
 
             return blnProceso;
         }
