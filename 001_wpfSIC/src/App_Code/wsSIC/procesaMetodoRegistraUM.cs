@@ -22,7 +22,7 @@ namespace wpf_SIC.App_Code.wsSIC
     {
         public bool ProcesaPeticion(Request request)
         {
-            // Never set to true, so the method always returns false.
+            // Set to true once the server's reply has been decrypted and processed.
             bool estatus= false;
 
             ReqUM reqUM = new ReqUM();
@@ -83,6 +83,7 @@ namespace wpf_SIC.App_Code.wsSIC
                         }
 
                     }
+                    estatus = true;
 
                    
                 }
