@@ -24,12 +24,12 @@ public class DataConexion
 
     public string Ejecutar(string sQuery)
     {
-        // The Jet OLE DB string is handed to SqlClient, which needs a SQL Server connection
-        // string. The error is returned as text rather than thrown.
-        SqlConnection oSQLconexion = new SqlConnection(oldbCon);
+        // The Jet OLE DB string is opened through the OLE DB provider. The error is returned as
+        // text rather than thrown.
+        OleDbConnection oSQLconexion = new OleDbConnection(oldbCon);
         try
         {
-            SqlCommand oCommand = new SqlCommand(sQuery, oSQLconexion);
+            OleDbCommand oCommand = new OleDbCommand(sQuery, oSQLconexion);
             oSQLconexion.Open();
             string fans = oCommand.ExecuteNonQuery().ToString();
             oSQLconexion.Close();
@@ -65,11 +65,11 @@ public class DataConexion
 
     public DataSet TraeDatosQueryDataSet(string sQuery)
     {
-        SqlConnection oSQLconexion = new SqlConnection(oldbCon);
+        OleDbConnection oSQLconexion = new OleDbConnection(oldbCon);
         try
         {
             DataSet oDataSet = new DataSet("DS");
-            SqlDataAdapter oDataAdapter = new SqlDataAdapter(sQuery, oSQLconexion);
+            OleDbDataAdapter oDataAdapter = new OleDbDataAdapter(sQuery, oSQLconexion);
             // Fill opens and closes the connection on its own.
             oDataAdapter.Fill(oDataSet, "TablaFuente");
             return oDataSet;
@@ -88,12 +88,12 @@ public class DataConexion
         {
             oSQLconexion.Open();
             OleDbCommand oCommand = new OleDbCommand(sQuery, oSQLconexion);
-            // SqlParameter objects are added to an OleDbCommand, which has to accept them as OLE
-            // DB parameters.
+            // Each SqlParameter is copied into an OLE DB parameter with the same name, value and
+            // direction.
             oCommand.CommandType = CommandType.StoredProcedure;
             foreach (SqlParameter param in Parameters)
             {
-                oCommand.Parameters.Add(param);
+                oCommand.Parameters.AddWithValue(param.ParameterName, param.Value).Direction = param.Direction;
             }
             res = oCommand.ExecuteNonQuery().ToString();
             oSQLconexion.Close();

@@ -65,6 +65,7 @@ namespace System.Data.OleDb
 
         public string ParameterName { get; set; }
         public object Value { get; set; }
+        public ParameterDirection Direction { get; set; }
     }
 
     public sealed class OleDbParameterCollection
