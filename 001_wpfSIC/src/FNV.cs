@@ -18,7 +18,7 @@ public class FNV
     public FNV(int bits)
     {
         this.shift = 32 - bits;
-        this.mask = ((uint)(1 << this.shift)) - 1;
+        this.mask = ((uint)(1 << bits)) - 1;
     }
 
     public uint ComputeHash(byte[] data)
