@@ -182,6 +182,10 @@ namespace wpf_SIC.Reportes
                 }
 
             }
+            else
+            {
+                _isprocesingReport = false;
+            }
         }
         #region combos
 
@@ -248,11 +252,11 @@ namespace wpf_SIC.Reportes
                 // throws if the selected key is not numeric.
                 if(Convert.ToInt32(padecimiento) != -1)
                 {
-                    tVerReporte = new Thread(verReportePadecimiento);
-                    tVerReporte.Start();
-
                     // This flag keeps ActualizaProgess looping until the report worker clears it.
                     _isprocesingReport = true;
+
+                    tVerReporte = new Thread(verReportePadecimiento);
+                    tVerReporte.Start();
 
 
                     progressBar1.Visibility = Visibility.Visible;
