@@ -92,8 +92,10 @@ namespace wpf_SIC.Reportes
 
         private void verReporteReferencia()
         {
-            // With no clinic code set, nothing runs and the flag is never cleared here.
-            if (!String.IsNullOrEmpty(varGlobales.clue))
+            // With no clinic code set, nothing runs and the flag is only cleared.
+            if (String.IsNullOrEmpty(varGlobales.clue))
+            { _isprocesingReport = false; }
+            else
             {
                 try
                 {
@@ -140,11 +142,11 @@ namespace wpf_SIC.Reportes
                 // instead of the combo box.
                 cita = this.cmbConsultas.SelectedValue.ToString();
                 this.rptViewer.Clear();
+                // The flag is set before the worker thread starts, so a quick empty-result path
+                // clears it after it is set.
+                _isprocesingReport = true;
                 tVerReporte = new Thread(verReporteReferencia);
                 tVerReporte.Start();
-                // The flag is set after the worker thread starts, so a quick empty-result path can
-                // clear it first and be overwritten here, leaving the bar cycling.
-                _isprocesingReport = true;
                 progressBar1.Visibility = Visibility.Visible;
                 Action act = delegate { ActualizaProgess(); };
                 tprogrssBar = new Thread(new ThreadStart(act));
