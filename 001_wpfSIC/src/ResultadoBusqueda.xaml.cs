@@ -37,7 +37,7 @@ namespace wpf_SIC
                     dtBusqueda = new bsnPaciente().buscarPaciente();
                 }
                 // A result of zero rows leaves the grid empty. Any exception, including a null
-                // table, is swallowed, so the window still opens blank.
+                // table, is shown in a message, and the window still opens blank.
                 if (dtBusqueda.Rows.Count > 0)
                 {
                     #region RESULTADO DE BUSQUEDA
@@ -70,7 +70,7 @@ namespace wpf_SIC
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
+                MessageBox.Show(ex.Message);
             }
 
         }
@@ -103,8 +103,8 @@ namespace wpf_SIC
                         objPaciente.aMaterno = dtPaciente.Rows[0]["aMaterno"].ToString();
 
                         // DateTime.Parse and Convert.ToInt32 use the current culture and throw on
-                        // empty values; any failure aborts the load and leaves Paciente partly
-                        // filled.
+                        // empty values; such a failure aborts the load, clears Paciente and is
+                        // shown in a message.
                         objPaciente.fecNacimiento = DateTime.Parse(dtPaciente.Rows[0]["fecNacimiento"].ToString());
                         objPaciente.edad = Convert.ToInt32(dtPaciente.Rows[0]["edad"].ToString());
                         objPaciente.curp = dtPaciente.Rows[0]["curp"].ToString();
@@ -132,7 +132,11 @@ namespace wpf_SIC
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
+                if (ex is FormatException || ex is OverflowException)
+                {
+                    Paciente.reset();
+                    MessageBox.Show(ex.Message);
+                }
             }
 
 
