@@ -24,6 +24,11 @@ namespace wpf_SIC
         private const UInt32 SC_CLOSE = 0xF060;
 
         /// <summary>
+        /// True when synchronization status 10 locked the first-admission checkbox.
+        /// </summary>
+        private bool ingresoBloqueado;
+
+        /// <summary>
         /// Win32 interop used only by Window_Loaded to strip the Close item from the title-bar
         /// menu.
         /// </summary>
@@ -94,6 +99,7 @@ namespace wpf_SIC
                 if (estatus == 10)
                 {
                     this.btnSiguiente.IsEnabled = true;
+                    this.ingresoBloqueado = true;
                     this.chkIngreso.IsEnabled = false;
                     this.dpIngreso.IsEnabled = false;
                     this.btnCancelar.IsEnabled = false;
@@ -915,7 +921,7 @@ namespace wpf_SIC
         {
             this.dpReingreso.Text = string.Empty;
             this.dpReingreso.IsEnabled = false;
-            this.chkIngreso.IsEnabled = true;
+            this.chkIngreso.IsEnabled = !this.ingresoBloqueado;
             this.loadFec(this.dpReingreso);
         }
 
