@@ -1070,8 +1070,8 @@ namespace wpf_SIC
                 switch (numCombo)
                 {
                     case 1:
-                        // The combo for this box is emptied first so that it counts as free in the
-                        // scan below and can take the new code.
+                        // The combo for this box is emptied first so that it can take the new
+                        // code below.
                         cmbMedic1.SelectedIndex = -1;
                         break;
                     case 2:
@@ -1106,13 +1106,12 @@ namespace wpf_SIC
                 }
             }
 
-            // Puts the code into the first empty combo in slot order, not necessarily the combo
-            // that matches the code box. Example: slots 1 and 2 are filled and code 5 is typed in
-            // box 4, so it goes into combo 3 if combo 3 is empty.
+            // Puts the code into the combo that matches the code box, so box N and combo N stay
+            // paired as cargaFarmacos expects.
             ComboBox[] lstCmb = { cmbMedic1, cmbMedic2, cmbMedic3, cmbMedic4, cmbMedic5, cmbMedic6, cmbMedic7, cmbMedic8, cmbMedic9, cmbMedic10 };
             for (int i = 0, len = lstCmb.Length; i < len; i++)
             {
-                if (!string.IsNullOrEmpty(value) && lstCmb[i].SelectedIndex < 0)
+                if (!string.IsNullOrEmpty(value) && i == numCombo - 1)
                 {
                     // Raised before the assignment because setting SelectedValue fires
                     // SelectionChanged at once; the handler sees the flag and skips writing the
