@@ -801,15 +801,21 @@ namespace wpf_SIC
                     // The choice between insert and update follows existeBasalDislipidemia, which
                     // the constructor sets when a stored row was loaded. Nothing is saved while
                     // the admission date is empty.
+                    bool guardadoDislip = true;
                     if (!paciente.existeBasalDislipidemia)
                     {
                         if (!string.IsNullOrEmpty(dpDislipidemiaIngreso.Text))
-                            paciente.existeBasalDislipidemia = new bsnBasales().grabarBasalDislipidemia(llenaObjBasalDislip(), paciente.cvePaciente);
+                            guardadoDislip = paciente.existeBasalDislipidemia = new bsnBasales().grabarBasalDislipidemia(llenaObjBasalDislip(), paciente.cvePaciente);
                     }
                     else
                     {
                         if (!string.IsNullOrEmpty(dpDislipidemiaIngreso.Text))
-                            paciente.existeBasalDislipidemia = new bsnBasales().actualizarBasalDislipidemia(llenaObjBasalDislip(), paciente.cvePaciente);
+                            guardadoDislip = new bsnBasales().actualizarBasalDislipidemia(llenaObjBasalDislip(), paciente.cvePaciente);
+                    }
+                    if (!guardadoDislip)
+                    {
+                        MessageBox.Show("No se pudo guardar el diagnóstico basal de dislipidemia.", "SIC v3.0", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        return;
                     }
                     bsnBasales bsnBasal = new bsnBasales();
                     // The condition count is read again after the dyslipidemia save, so the
@@ -843,8 +849,8 @@ namespace wpf_SIC
                         }
                     }
                     MessageBox.Show("Se registró y/o actualizó exitosamente el paciente con sus datos personales, antecedentes y datos de diagnóstico basal.", "SIC v3.0", MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                    // The success message and the move to the appointments screen happen whatever
-                    // the save calls returned.
+                    // The success message and the move to the appointments screen happen once the
+                    // dyslipidemia save has succeeded.
                     siguientePagina();
                 }
 
