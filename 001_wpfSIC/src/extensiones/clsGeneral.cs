@@ -189,7 +189,7 @@ namespace extensiones
 
                     if (control.GetType().Equals(typeof(ComboBox)))
                     {
-                        ((ComboBox)control).SelectedIndex = 0;
+                        ((ComboBox)control).SelectedIndex = ((ComboBox)control).Items.Count > 0 ? 0 : -1;
                     }
 
                     if (control.GetType().Equals(typeof(CheckBox)))
@@ -311,7 +311,7 @@ namespace extensiones
             string homo = letra1.ToUpper() + vocal.ToUpper() + letraMat.ToUpper() + letraNom.ToUpper() + InvFecha;
 
 
-            homo = CalcularHomoclave(homo, letra1, letraMat, letraNom, fecha);
+            homo = CalcularHomoclave(homo, quitarAcento(paterno), quitarAcento(materno), quitarAcento(nombre), fecha);
 
 
             return homo;
@@ -443,15 +443,12 @@ namespace extensiones
             //Asignar Cadenas Lexico
             nom = nombres.ToUpper().Trim();
             nom = quitarAcento(nom);
-            nom = nom.Substring(0, 1);
 
             pat = paterno.ToUpper().Trim();
             pat = quitarAcento(pat);
-            pat = pat.Substring(0, 1);
 
             mat = materno.ToUpper().Trim();
             mat = quitarAcento(mat);
-            mat = mat.Substring(0, 1);
 
             fecha = fechaa.ToUpper().Trim();
 
@@ -618,7 +615,7 @@ namespace extensiones
             int i;
             for (i = 0; i < (lcBuilder.Length - 1); i++)
             {
-                value += ((Convert.ToInt32(lcBuilder[i]) * 10) + Convert.ToInt32(lcBuilder[i + 1])) * Convert.ToInt32(lcBuilder[i + 1]);
+                value += (((lcBuilder[i] - '0') * 10) + (lcBuilder[i + 1] - '0')) * (lcBuilder[i + 1] - '0');
             }
             int x = 0;
             int y = 0;
