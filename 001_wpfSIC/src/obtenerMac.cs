@@ -32,7 +32,7 @@ public class obtenerMac : bsn
             {
                 PhysicalAddress address = adapter.GetPhysicalAddress();
 
-                if (tipoTarjeta != 99)
+                if (tipoTarjeta != 1)
                 {
                     macAddresses = address.ToString();
                     tipoTarjeta = 1;
