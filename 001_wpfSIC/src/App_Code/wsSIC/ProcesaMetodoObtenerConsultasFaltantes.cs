@@ -23,9 +23,11 @@ namespace wpf_SIC.App_Code.wsSIC
             int totConsultas = sincronizando.consultasDescargar;
             // The loop repeats until the local successful-plus-failed count reaches the target in
             // Sincronizando. If the server stops returning records, or answers with errors,
-            // cantdadDescargada never grows and the loop never ends.
+            // cantdadDescargada does not grow and the loop ends.
+            int cantidadAntes;
             do
             {
+            cantidadAntes = cantdadDescargada;
             ReqConsultas reqConsulta = new ReqConsultas();
             //Obtener numero de dispositivo
             String cveDispo = new bsnAcceso().obtenerDispositivo();
@@ -61,13 +63,14 @@ namespace wpf_SIC.App_Code.wsSIC
             //Se recibe la respuesta por parte del HttpWebRequest
             WebResponse resp = requestServer.GetResponse();
             String valorJSON = new StreamReader(resp.GetResponseStream()).ReadToEnd();
+            resp.Close();
 
             //Se Serializa la respuesta recibida
             Response response = new Response();
             response = JsonConvert.DeserializeObject<Response>(valorJSON);
 
             // Only a response with no error codes is processed. Any error leaves cantdadDescargada
-            // unchanged and the loop sends the request again.
+            // unchanged and the loop ends.
             if (response.header.AerrorCode.Count == 0)
             {
                 //Desencriptar response
@@ -127,7 +130,7 @@ namespace wpf_SIC.App_Code.wsSIC
                     cantdadDescargada = new bsnSincronizar().obtenerNumActualConsultaDescarga(1) + new bsnSincronizar().obtenerNumActualConsultaDescarga(2);
                 }
             }
-            } while (cantdadDescargada < totConsultas);
+            } while (cantdadDescargada < totConsultas && cantdadDescargada > cantidadAntes);
             // This always returns false. The loop is the only exit, and failures surface as
             // exceptions.
             return procesa;
