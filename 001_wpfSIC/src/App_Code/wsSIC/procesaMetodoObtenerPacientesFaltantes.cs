@@ -28,11 +28,12 @@ namespace wpf_SIC.App_Code.wsSIC
             // that is already going.
             int numPacientes = obj.pacientesDescargar;
 
-            // The loop exits only when the stored counters reach the target. An error reply, or a
-            // body that fails to decrypt, leaves the count unchanged, and the request is sent
-            // again.
+            // The loop exits when the stored counters reach the target, or when a pass leaves the
+            // count unchanged: an error reply, or a body that fails to decrypt.
+            int numPacientesAntes;
             do
             {
+                numPacientesAntes = numPacientesActual;
                 //recuperar los registros de los pacientes
                 ReqPaciente objPacientes = new ReqPaciente();
                 // The device key is fetched again on every pass and goes into both header fields.
@@ -74,6 +75,7 @@ namespace wpf_SIC.App_Code.wsSIC
                 WebResponse RespuestaRemota = peticion.GetResponse();
                 // Reads the whole reply into memory before it is parsed.
                 string myObjson = new StreamReader(RespuestaRemota.GetResponseStream()).ReadToEnd();
+                RespuestaRemota.Close();
 
                 ///convertir respuesta a tipo Response
                 Response Rp = new Response();
@@ -296,7 +298,7 @@ namespace wpf_SIC.App_Code.wsSIC
                         numPacientesActual = new bsnSincronizar().obtenerNumActualPacDescarga(1) + new bsnSincronizar().obtenerNumActualPacDescarga(2);
                     }
                 }
-            } while (numPacientesActual < numPacientes);
+            } while (numPacientesActual < numPacientes && numPacientesActual > numPacientesAntes);
             return retorna;
         }
     }
