@@ -74,7 +74,7 @@ namespace wpf_SIC.Reportes
 
         private void verReportePaciente()
         {
-            // When no patient has been chosen, nothing happens and the flag is left as it was.
+            // When no patient has been chosen, nothing happens but clearing the flag.
             if (!string.IsNullOrEmpty(cvePaciente))
             {
                 try
@@ -129,6 +129,10 @@ namespace wpf_SIC.Reportes
                     string men = e1.Message.ToString();
                     _isprocesingReport = false;
                 }
+            }
+            else
+            {
+                _isprocesingReport = false;
             }
         }
 
@@ -245,11 +249,11 @@ namespace wpf_SIC.Reportes
                     // The report is built on its own thread, and a second thread animates the bar.
                     // A double click starts a new pair each time, and earlier pairs are not
                     // stopped.
+                    // ActualizaProgess reads this flag, and verReportePaciente clears it on every
+                    // exit path, including the catch; it is set before the worker starts.
+                    _isprocesingReport = true;
                     tVerReporte = new Thread(verReportePaciente);
                     tVerReporte.Start();
-                    // ActualizaProgess reads this flag, and verReportePaciente clears it on every
-                    // exit path, including the catch.
-                    _isprocesingReport = true;
                     this.progressBar1.Visibility = System.Windows.Visibility.Visible;
                     
 
