@@ -48,9 +48,9 @@ namespace wpf_SIC.Reportes
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            _isprocesingReport = true;
             tVerReporte = new Thread(new ThreadStart(verReportePadecimiento));
             tVerReporte.Start();
-            _isprocesingReport = true;
             progressBar1.Visibility = Visibility.Visible;
             Action act = () => ActualizaProgess();
             tprogrssBar = new Thread(new ThreadStart(act));
@@ -229,6 +229,10 @@ namespace wpf_SIC.Reportes
                         // exception itself is dropped.
                         _isprocesingReport = false;
                     }
+                }
+                else
+                {
+                    _isprocesingReport = false;
                 }
         }
     }
