@@ -1381,9 +1381,9 @@ namespace wpf_SIC
         #region Boton Grabar
         /// <summary>
         /// Saves each section whose admission date is filled in. Sections with no stored row are
-        /// inserted, and those already on record are updated. The returned flag becomes the
-        /// patient's exists flag for that section. The user then moves to the next page even if a
-        /// save returned false.
+        /// inserted, and those already on record are updated. An insert's result becomes the
+        /// patient's exists flag for that section. A save that returns false keeps the user on this
+        /// page with a message.
         /// </summary>
         private void btnGrabar_Click(object sender, RoutedEventArgs e)
         {
@@ -1404,18 +1404,19 @@ namespace wpf_SIC
                 }
                 #endregion
 
+                bool guardado = true;
                 if (!pac.existeBasalDM)
                 {
                     if (!String.IsNullOrEmpty(dpDMIngreso.Text))
                     {
-                        pac.existeBasalDM = new bsnBasales().grabarBasalDM(llenaObjBasalDM(), pac.cvePaciente);
+                        guardado &= pac.existeBasalDM = new bsnBasales().grabarBasalDM(llenaObjBasalDM(), pac.cvePaciente);
                     }
                 }
                 else
                 {
                     if (!String.IsNullOrEmpty(dpDMIngreso.Text))
                     {
-                        pac.existeBasalDM = new bsnBasales().actualizarBasalDM(llenaObjBasalDM(), pac.cvePaciente);
+                        guardado &= new bsnBasales().actualizarBasalDM(llenaObjBasalDM(), pac.cvePaciente);
                     }
                 }
 
@@ -1423,14 +1424,14 @@ namespace wpf_SIC
                 {
                     if (!String.IsNullOrEmpty(dpHTAIngreso.Text))
                     {
-                        pac.existeBasalHTA = new bsnBasales().grabarBasalHTA(llenaObjBasalHTA(), pac.cvePaciente);
+                        guardado &= pac.existeBasalHTA = new bsnBasales().grabarBasalHTA(llenaObjBasalHTA(), pac.cvePaciente);
                     }
                 }
                 else
                 {
                     if (!String.IsNullOrEmpty(dpHTAIngreso.Text))
                     {
-                        pac.existeBasalHTA = new bsnBasales().actualizarBasalHTA(llenaObjBasalHTA(), pac.cvePaciente);
+                        guardado &= new bsnBasales().actualizarBasalHTA(llenaObjBasalHTA(), pac.cvePaciente);
                     }
                 }
 
@@ -1438,15 +1439,20 @@ namespace wpf_SIC
                 {
                     if (!String.IsNullOrEmpty(dpObesidadIngreso.Text))
                     {
-                        pac.existeBasalObesidad = new bsnBasales().grabarBasalObesidad(llenaObjBasalObesidad(), pac.cvePaciente);
+                        guardado &= pac.existeBasalObesidad = new bsnBasales().grabarBasalObesidad(llenaObjBasalObesidad(), pac.cvePaciente);
                     }
                 }
                 else
                 {
                     if (!String.IsNullOrEmpty(dpObesidadIngreso.Text))
                     {
-                        pac.existeBasalObesidad = new bsnBasales().actualizarBasalObesidad(llenaObjBasalObesidad(), pac.cvePaciente);
+                        guardado &= new bsnBasales().actualizarBasalObesidad(llenaObjBasalObesidad(), pac.cvePaciente);
                     }
+                }
+                if (!guardado)
+                {
+                    MessageBox.Show("No se pudo guardar el diagnóstico basal.", "SIC v3.0", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    return;
                 }
                 siguientePagina();
             }
