@@ -408,11 +408,11 @@ namespace wpf_SIC {
 
                 paramPAssword = extensiones.clsGeneral.getHashedPassUsingUserIdAsSalt(paramPAssword, salt);
 
-                bool ExisteUsuario = usuario.validarExisteRegistro("CUnidadMedica", "clues", txtUsuario.Text.Trim().ToUpper());
-                bool ExisteClue = usuario.validarExisteRegistro("DUsuarios", "usuario", txtUsuario.Text.Trim().ToUpper());
+                bool ExisteClue = usuario.validarExisteRegistro("CUnidadMedica", "clues", txtUsuario.Text.Trim().ToUpper());
+                bool ExisteUsuario = usuario.validarExisteRegistro("DUsuarios", "usuario", txtUsuario.Text.Trim().ToUpper());
                 bool ExisteCluePersonalizado = usuario.validarExisteRegistro("DPersonalizar", "clues", txtUsuario.Text.Trim().ToUpper());
-                varGlobales.esClues = ExisteUsuario;
-                if (ExisteUsuario || ExisteClue)
+                varGlobales.esClues = ExisteClue;
+                if (ExisteClue || ExisteUsuario)
                 {
                     System.Data.DataTable result = (new App_Code.Business.bsnAcceso()).obtieneDatosActivacion();
 
@@ -429,9 +429,9 @@ namespace wpf_SIC {
                             if (int.Parse(existeClueJurisdiccion.Rows[0]["existe"].ToString()) > 0)
                             {
                                 usuario.cveUsuario = txtUsuario.Text.Trim().ToUpper();
-                                if (!ExisteUsuario)
+                                if (!ExisteClue)
                                 {
-                                    if (ExisteClue)
+                                    if (ExisteUsuario)
                                     {
                                         System.Data.DataSet ds = new System.Data.DataSet();
                                         ds = usuario.obtenerContrasenaUsuario();
@@ -449,9 +449,9 @@ namespace wpf_SIC {
                                 if (pwdStore == paramPAssword)
                                 {
                                     System.Data.DataTable dt = new System.Data.DataTable();
-                                    if (ExisteClue)
+                                    if (ExisteUsuario)
                                     {
-                                        if (ExisteUsuario)
+                                        if (ExisteClue)
                                         {
                                             varGlobales.clue = txtUsuario.Text.Trim().ToUpper();
                                         }
@@ -467,7 +467,7 @@ namespace wpf_SIC {
                                         varGlobales.nombreUsuario = txtUsuario.Text.Trim().ToUpper();
                                         usuario.clues = varGlobales.clue;
 
-                                        if (ExisteUsuario)
+                                        if (ExisteClue)
                                         {
                                             if (ExisteCluePersonalizado)
                                             {
@@ -491,7 +491,7 @@ namespace wpf_SIC {
                                         w.ShowDialog();
                                     }
 
-                                    if (ExisteUsuario && !ExisteClue)
+                                    if (ExisteClue && !ExisteUsuario)
                                     {
                                         usuario.contraseña = paramPAssword;
 
