@@ -48,8 +48,8 @@ namespace wpf_SIC.App_Code.Cifrado
                 if (textB64 == null || textB64.Length <= 0)
                     throw new ArgumentNullException("text");
                 byte[] temsg = Convert.FromBase64String(textB64);
-                HashAlgorithm sha1 = HashAlgorithm.Create("SHA-256");
-                byte[] hashDATA = sha1.ComputeHash(temsg);
+                HashAlgorithm sha256 = HashAlgorithm.Create("SHA-256");
+                byte[] hashDATA = sha256.ComputeHash(temsg);
                 string textoSALIDAB64 = Convert.ToBase64String(hashDATA);
 
                 return textoSALIDAB64;
@@ -64,8 +64,8 @@ namespace wpf_SIC.App_Code.Cifrado
                 if (textB64 == null || textB64.Length <= 0)
                     throw new ArgumentNullException("text");
                 byte[] temsg = Convert.FromBase64String(textB64);
-                HashAlgorithm sha1 = HashAlgorithm.Create("SHA-512"); ;
-                byte[] hashDATA = sha1.ComputeHash(temsg);
+                HashAlgorithm sha512 = HashAlgorithm.Create("SHA-512"); ;
+                byte[] hashDATA = sha512.ComputeHash(temsg);
                 string textoSALIDAB64 = Convert.ToBase64String(hashDATA);
 
                 return textoSALIDAB64;
