@@ -172,10 +172,10 @@ public abstract class ARespuesta
     {
         try
         {
-            X509Certificate certificado = Crypto.cargaCetificadoPEMDES(VariablesGlobales.certificadoCliente);
+            X509Certificate certificado = Crypto.cargaCertificadoPEMoDER(VariablesGlobales.certificadoCliente);
             
 
-            this.header.cveSesion = Convert.ToBase64String(Crypto.Encrypt5X09Certificate(certificado, this.header.cveSesion));
+            this.header.cveSesion = Convert.ToBase64String(Crypto.EncryptX509Certificate(certificado, this.header.cveSesion));
 
             return true;
         }
@@ -309,7 +309,7 @@ public abstract class APeticion
 
             Byte[] myObjectToEncrypt1 = System.Text.Encoding.UTF8.GetBytes(mensajeFirmado);
 
-            return Crypto.validaFrimaDigital(VariablesGlobales.certificadoCliente, myObjectToEncrypt1, this.FirmaDigital);
+            return Crypto.validaFirmaDigital(VariablesGlobales.certificadoCliente, myObjectToEncrypt1, this.FirmaDigital);
 
         }
         catch (Exception ex)
@@ -540,10 +540,10 @@ public class Request : APeticion
     {
         try
         {
-            X509Certificate certificado = Crypto.cargaCetificadoPEMDES(VariablesGlobales.certificadoCliente);
+            X509Certificate certificado = Crypto.cargaCertificadoPEMoDER(VariablesGlobales.certificadoCliente);
           
 
-            this.header.cveSesion = Convert.ToBase64String(Crypto.Encrypt5X09Certificate(certificado, this.header.cveSesion));
+            this.header.cveSesion = Convert.ToBase64String(Crypto.EncryptX509Certificate(certificado, this.header.cveSesion));
 
             return true;
         }

@@ -210,7 +210,7 @@ namespace wpf_SIC.App_Code.Cifrado
 
         //FUNCION PARA CIFRAR CON EL CERTIFICADO
 
-        public static byte[] Encrypt5X09Certificate(X509Certificate cert, string textoBase64)
+        public static byte[] EncryptX509Certificate(X509Certificate cert, string textoBase64)
         {
             byte[] encryptedData = null;
             try
@@ -255,7 +255,7 @@ namespace wpf_SIC.App_Code.Cifrado
         }//end xdecrypt
 
 
-        public static X509Certificate cargaCetificadoPEMDES(string pathCert)
+        public static X509Certificate cargaCertificadoPEMoDER(string pathCert)
         {
             byte[] buffer;
             X509Certificate certServer01 = null;
@@ -333,13 +333,13 @@ namespace wpf_SIC.App_Code.Cifrado
             return x509;
         }
 
-        public static bool validaFrimaDigital(string rutaPublicCert, byte[] palabra, string sing64)
+        public static bool validaFirmaDigital(string rutaPublicCert, byte[] palabra, string sing64)
         {
             bool verificado = false;
             try
             {
 
-                X509Certificate cert = cargaCetificadoPEMDES(rutaPublicCert);
+                X509Certificate cert = cargaCertificadoPEMoDER(rutaPublicCert);
                 //convertimos un x509 certificado en un x509certificate2 para obtener la llave publica
                 X509Certificate2 cert2 = new X509Certificate2(cert);
 
