@@ -406,7 +406,7 @@ namespace wpf_SIC {
             {
                 string paramPAssword = "<default-password>";
 
-                paramPAssword = extensiones.clsGeneral.getHashedPassUsingUserIdAsSalt(paramPAssword, salt);
+                paramPAssword = extensiones.clsGeneral.getHashedPassUsingSalt(paramPAssword, salt);
 
                 bool ExisteClue = usuario.validarExisteRegistro("CUnidadMedica", "clues", txtUsuario.Text.Trim().ToUpper());
                 bool ExisteUsuario = usuario.validarExisteRegistro("DUsuarios", "usuario", txtUsuario.Text.Trim().ToUpper());
@@ -444,7 +444,7 @@ namespace wpf_SIC {
                                     }
                                 }
 
-                                string pwdStore = extensiones.clsGeneral.getHashedPassUsingUserIdAsSalt(pswContrasena.Password, salt);
+                                string pwdStore = extensiones.clsGeneral.getHashedPassUsingSalt(pswContrasena.Password, salt);
 
                                 if (pwdStore == paramPAssword)
                                 {

@@ -56,7 +56,7 @@ namespace SIC.Tests
 
             string salt = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
             usuario.cveUsuario = BaseDatos.Clues;
-            usuario.contraseña = clsGeneral.getHashedPassUsingUserIdAsSalt("clave-inicial", salt);
+            usuario.contraseña = clsGeneral.getHashedPassUsingSalt("clave-inicial", salt);
             usuario.clues = usuario.nombre = usuario.aPaterno = usuario.aMaterno = BaseDatos.Clues;
             usuario.salt = salt;
             varGlobales.esClues = true;

@@ -733,7 +733,7 @@ namespace extensiones
         {
         }
 
-        public static string getHashedPassUsingUserIdAsSalt(string pass, string salt)
+        public static string getHashedPassUsingSalt(string pass, string salt)
         {
             //pasa a bytes claro del password
             byte[] bytesClaro = Encoding.Unicode.GetBytes(pass);
@@ -753,11 +753,11 @@ namespace extensiones
             Buffer.BlockCopy(bytesClaro, 0, saltJuntoConBytesClaro, saltByte.Length, bytesClaro.Length);
 
             //crea el algoritmo SHA1
-            HashAlgorithm alface = HashAlgorithm.Create("SHA1");
+            HashAlgorithm sha1 = HashAlgorithm.Create("SHA1");
 
             //calculara el hash para saltJuntoConBytesClaro
             //da un resultado del HASH en un arreglo de bytes de 20 bytes
-            pwdHash = alface.ComputeHash(saltJuntoConBytesClaro);
+            pwdHash = sha1.ComputeHash(saltJuntoConBytesClaro);
 
             //pwdHash arreglo de bytes el cual va a ser mostrado como string de Base64
             return Convert.ToBase64String(pwdHash);
