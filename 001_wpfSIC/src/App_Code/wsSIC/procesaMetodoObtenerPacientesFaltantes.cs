@@ -115,8 +115,8 @@ namespace wpf_SIC.App_Code.wsSIC
                         // the request wrapper because it has the same APaciente shape.
                         List<entPacienteDescarga> pacientes = objPacientesResp.APaciente;
 
-                        int numPacsInsert = 0;
-                        int numPacsActual = 0;
+                        int pacientesExitosos = 0;
+                        int pacientesFallidos = 0;
                         // Patients whose accion is not the insert or update code are skipped and
                         // not counted. If that happens, the loop cannot reach the target from
                         // them.
@@ -135,8 +135,8 @@ namespace wpf_SIC.App_Code.wsSIC
                                     // Slot 1 holds the running count of patients saved, and slot 2
                                     // the count that failed. For example, 4 saved plus 1 failed
                                     // makes 5 toward the target.
-                                    numPacsInsert = new bsnSincronizar().obtenerNumActualPacDescarga(1);
-                                    numPacsActual = new bsnSincronizar().obtenerNumActualPacDescarga(2);
+                                    pacientesExitosos = new bsnSincronizar().obtenerNumActualPacDescarga(1);
+                                    pacientesFallidos = new bsnSincronizar().obtenerNumActualPacDescarga(2);
 
                                     // Baselines and history are written only after the patient row
                                     // is saved, because they are stored under cvePaciente.
@@ -191,11 +191,11 @@ namespace wpf_SIC.App_Code.wsSIC
                                     // the loop does not wait forever on the same patient.
                                     if (correcto)
                                     {
-                                        new bsnSincronizar().actualizarPacDescarga(1, numPacsInsert + 1);
+                                        new bsnSincronizar().actualizarPacDescarga(1, pacientesExitosos + 1);
                                     }
                                     else if (!correcto)
                                     {
-                                        new bsnSincronizar().actualizarPacDescarga(2, numPacsActual + 1);
+                                        new bsnSincronizar().actualizarPacDescarga(2, pacientesFallidos + 1);
                                     }
                                 }
 
@@ -205,9 +205,9 @@ namespace wpf_SIC.App_Code.wsSIC
                                 {
                                     bool correcto = false;
 
-                                    numPacsInsert = new bsnSincronizar().
+                                    pacientesExitosos = new bsnSincronizar().
                                         obtenerNumActualPacDescarga(1);
-                                    numPacsActual = new bsnSincronizar().
+                                    pacientesFallidos = new bsnSincronizar().
                                         obtenerNumActualPacDescarga(2);
 
                                     correcto = new bsnSincronizar().
@@ -284,11 +284,11 @@ namespace wpf_SIC.App_Code.wsSIC
                                     // insert path.
                                     if (correcto)
                                     {
-                                        new bsnSincronizar().actualizarPacDescarga(1, numPacsInsert + 1);
+                                        new bsnSincronizar().actualizarPacDescarga(1, pacientesExitosos + 1);
                                     }
                                     else if (!correcto)
                                     {
-                                        new bsnSincronizar().actualizarPacDescarga(2, numPacsActual + 1);
+                                        new bsnSincronizar().actualizarPacDescarga(2, pacientesFallidos + 1);
                                     }
                                 }
                             }

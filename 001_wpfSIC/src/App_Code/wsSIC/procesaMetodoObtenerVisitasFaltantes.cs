@@ -140,35 +140,35 @@ namespace wpf_SIC.App_Code.wsSIC
                         // is not caught here.
                         List<syncVisitaDomiciliaria> objListRespuesta = objDescargaObtenReg.AVisita;
 
-                        int intInsertarVisFet = 0;
-                        int intInsertarVisCov = 0;
+                        int visitasExitosas = 0;
+                        int visitasFallidas = 0;
 
-                        foreach (syncVisitaDomiciliaria visicitaDom in objListRespuesta)
+                        foreach (syncVisitaDomiciliaria visitaDom in objListRespuesta)
                         {
                             bool resp;
                             // Only visits whose accion equals the configured insert action are
                             // stored; all others are ignored and count toward neither counter.
-                            if ((visicitaDom.accion > 0) &&
-                                (visicitaDom.accion == int.Parse(VariablesGlobales.datoInsertar)))
+                            if ((visitaDom.accion > 0) &&
+                                (visitaDom.accion == int.Parse(VariablesGlobales.datoInsertar)))
                             {
                                 resp = true;
                                 //se obtiene numero actual en inserción de eventos
-                                intInsertarVisFet = new bsnSincronizar().obtenerNumActualVisDescarga(1);
-                                intInsertarVisCov = new bsnSincronizar().obtenerNumActualVisDescarga(2);
+                                visitasExitosas = new bsnSincronizar().obtenerNumActualVisDescarga(1);
+                                visitasFallidas = new bsnSincronizar().obtenerNumActualVisDescarga(2);
 
                                 // One save per visit. A success adds one to counter 1 and a
                                 // failure adds one to counter 2, so every insert-action visit is
                                 // counted once either way.
-                                resp = new bsnSincronizar().grabarVisitaPorDescarga(visicitaDom);
+                                resp = new bsnSincronizar().grabarVisitaPorDescarga(visitaDom);
 
                                 if (resp == true)
                                 {                                    
-                                    new bsnSincronizar().actualizarVisitaDescarga(1, intInsertarVisFet + 1);
+                                    new bsnSincronizar().actualizarVisitaDescarga(1, visitasExitosas + 1);
 
                                 }
                                 else if (resp == false)
                                 {
-                                    new bsnSincronizar().actualizarVisitaDescarga(2, intInsertarVisCov + 1);
+                                    new bsnSincronizar().actualizarVisitaDescarga(2, visitasFallidas + 1);
                                 }
                             }
                         }
