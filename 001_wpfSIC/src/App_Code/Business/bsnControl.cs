@@ -235,9 +235,7 @@ namespace wpf_SIC.App_Code.Business
             byte[] hashBytes = hash.ComputeHash(bytes);
             // A SHA-256 digest is 32 bytes, so the Base64 text is always 44 characters (43 plus
             // one '=' of padding).
-            string guid = Convert.ToBase64String(hashBytes);
-
-            return guid;
+            return Convert.ToBase64String(hashBytes);
         }//generaIdConsulta
 
 
