@@ -232,7 +232,7 @@ namespace RFC
 
         public string RetornaLetrasFinalesRFC(string rznsocialinicial, string fechaformacion)
         {
-            ObtieneRFC nuevarzn = new ObtieneRFC();
+            ObtieneRFC calculoRFC = new ObtieneRFC();
             // The returned list never contains an empty entry at the end, since the rebuilt string
             // is trimmed before one trailing space is added.
             ArrayList palabrasenRZNSOCIAL = this.BuscaNumerosenRZN(rznsocialinicial + " ");
@@ -281,10 +281,10 @@ namespace RFC
             }
             // The homonym key is taken from the raw name with periods removed, not from the
             // filtered words used for the initials.
-            string homonimia = nuevarzn.ObtieneHomonimia(rznsocialinicial.Replace(".", ""), "", "");
+            string homonimia = calculoRFC.ObtieneHomonimia(rznsocialinicial.Replace(".", ""), "", "");
 
             // Retorna las letras que le corresponden en el RFC
-            return " " + josh + fechaformacion + homonimia + nuevarzn.ObtieneDigitoVerificador(josh + fechaformacion + homonimia);
+            return " " + josh + fechaformacion + homonimia + calculoRFC.ObtieneDigitoVerificador(josh + fechaformacion + homonimia);
         }
     }
 }
