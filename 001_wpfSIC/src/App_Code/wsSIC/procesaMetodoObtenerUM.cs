@@ -139,12 +139,12 @@ namespace wpf_SIC.App_Code.wsSIC
 
                     // Stays empty if the response date fails validation, and then no unit is
                     // processed.
-                    String fechaSQLite = String.Empty;
+                    String fechaDDMMAAAA = String.Empty;
                     // Verifico que la fecha que me devuelven en el String AAAAMMDD sea una fecha válida.
                     if (dateUtil.validafechaFormato("AAAAMMDD", resUnidadesMedicas.fecha))
                     {
-                        //Convierto la fecha de formato AAAAMMDD a DD/mm/AAAA para poder almacenarla en SQLite.
-                        fechaSQLite = operacionesFechas.getInstance().convierteFechaString("AAAAMMDD", "DD/MM/AAAA", resUnidadesMedicas.fecha);
+                        //Convierto la fecha de formato AAAAMMDD a DD/mm/AAAA para poder almacenarla en la base de datos.
+                        fechaDDMMAAAA = operacionesFechas.getInstance().convierteFechaString("AAAAMMDD", "DD/MM/AAAA", resUnidadesMedicas.fecha);
                         //Recorremos la información que recuperamos desde el servidor y la limpiamos.
                         foreach (EntidadesSync.entUnidadMedicaReq unidadMedica in resUnidadesMedicas.AUnidadesMedicas)
                         {
@@ -225,7 +225,7 @@ namespace wpf_SIC.App_Code.wsSIC
                                 if (!new bsnSincronizar().existeUnidadMedicaAccess(unidadMedica))
                                 {
                                     //si no existe la inserto.
-                                    new bsnSincronizar().insertarUnidadMedica(unidadMedica, fechaSQLite);
+                                    new bsnSincronizar().insertarUnidadMedica(unidadMedica, fechaDDMMAAAA);
                                 }
                                 // Set even when the unit already existed, so true means at least
                                 // one unit was handled, not that one was inserted.
