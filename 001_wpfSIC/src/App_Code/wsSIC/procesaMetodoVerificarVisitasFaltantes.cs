@@ -104,9 +104,9 @@ namespace wpf_SIC.App_Code.wsSIC
                 {
                     // The decrypted AES output is itself Base64, which wraps the UTF-8 JSON of
                     // DescargaDatos.
-                    byte[] bytesXMLDescifrado = Convert.FromBase64String(resultadoDesencriptado);
+                    byte[] bytesJsonDescifrado = Convert.FromBase64String(resultadoDesencriptado);
                     //Convertimos el arreglo de bytes descifrado en texto JSON
-                    string strJsonRespDesc = System.Text.Encoding.UTF8.GetString(bytesXMLDescifrado);
+                    string strJsonRespDesc = System.Text.Encoding.UTF8.GetString(bytesJsonDescifrado);
 
                     // Deserealizamos la cadena json
                     DescargaDatos dtoRecibir = JsonConvert.DeserializeObject<DescargaDatos>(strJsonRespDesc);
