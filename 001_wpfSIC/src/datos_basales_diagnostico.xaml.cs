@@ -1396,8 +1396,8 @@ namespace wpf_SIC
                 // dyslipidemia has no saved record either.
                 if (string.IsNullOrEmpty(dpDMIngreso.Text) && string.IsNullOrEmpty(dpHTAIngreso.Text) && string.IsNullOrEmpty(dpObesidadIngreso.Text) && new bsnControl().tienePadecimiento(pac.cvePaciente, "DBasalDislipidemia") == 0)
                 {
-                    MessageBoxResult Result_Sync = MessageBox.Show("El paciente no tiene ningún padecimiento capturado, ¿Desea continuar?", "SIC v3.0", MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
-                    if (Result_Sync == MessageBoxResult.No)
+                    MessageBoxResult respuesta = MessageBox.Show("El paciente no tiene ningún padecimiento capturado, ¿Desea continuar?", "SIC v3.0", MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
+                    if (respuesta == MessageBoxResult.No)
                     {
                         return;
                     }
@@ -1637,8 +1637,8 @@ namespace wpf_SIC
             int tieneNoPadecimientos = new bsnBasales().tieneAlMenosUnPadecimiento(pac.cvePaciente);
             if (tieneNoPadecimientos == 0)
             {
-                MessageBoxResult Result_Sync = MessageBox.Show("Esta por cerrar la pantalla 'Alta de paciente – Datos de diagnóstico basal' por lo que se perderá la información guardada hasta ahora, ¿Desea continuar?", "SICv3.0", MessageBoxButton.YesNo);
-                if (Result_Sync == MessageBoxResult.Yes)
+                MessageBoxResult respuesta = MessageBox.Show("Esta por cerrar la pantalla 'Alta de paciente – Datos de diagnóstico basal' por lo que se perderá la información guardada hasta ahora, ¿Desea continuar?", "SICv3.0", MessageBoxButton.YesNo);
+                if (respuesta == MessageBoxResult.Yes)
                 {
                     new bsnPaciente().eliminarRegistroPaciente(2);
                     limpiar();
