@@ -1192,7 +1192,7 @@ namespace wpf_SIC {
                     }
                 }
             } catch (Exception ex) {
-                string hola = ex.Message.ToString();
+                ex.Message.ToString();
             }
         }
         public void obtieneEntidad(ComboBox cmb) {
@@ -1208,7 +1208,7 @@ namespace wpf_SIC {
         /// </summary>
         /// <param name="paciente"></param>
         private string generaRandomUltimoDigito(Paciente paciente) {
-            string edd = string.Empty;
+            string cvePacienteHash = string.Empty;
             // This returns an empty string when the patient has no key yet. Callers treat an empty
             // result as "do not save".
             if (!string.IsNullOrEmpty(paciente.cvePaciente)) {
@@ -1228,9 +1228,9 @@ namespace wpf_SIC {
                 System.Security.Cryptography.HashAlgorithm algoritmo = System.Security.Cryptography.HashAlgorithm.Create("SHA-256");
                 byte[] bytes = Encoding.UTF8.GetBytes(cadena);
                 byte[] hash_bytes = algoritmo.ComputeHash(bytes);
-                edd = Convert.ToBase64String(hash_bytes);
+                cvePacienteHash = Convert.ToBase64String(hash_bytes);
             }
-            return edd;
+            return cvePacienteHash;
         }
         /// <summary>
         /// The sex letter is H for Hombre and M for Mujer, with X when neither is chosen.
