@@ -873,9 +873,9 @@ namespace wpf_SIC
 
         private void anterior()
         {
-            registro som = new registro();
+            registro frm = new registro();
             this.Hide();
-            som.Show();
+            frm.Show();
         }
 
         private void btnSiguiente_Click(object sender, RoutedEventArgs e)
@@ -885,9 +885,9 @@ namespace wpf_SIC
 
         private void siguientePagina()
         {
-            datos_basales_diagnostico som = new datos_basales_diagnostico();
+            datos_basales_diagnostico frm = new datos_basales_diagnostico();
             this.Hide();
-            som.Show();
+            frm.Show();
         }
 
         /// <summary>

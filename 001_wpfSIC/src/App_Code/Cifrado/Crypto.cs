@@ -333,7 +333,7 @@ namespace wpf_SIC.App_Code.Cifrado
             return x509;
         }
 
-        public static bool validaFirmaDigital(string rutaPublicCert, byte[] palabra, string sing64)
+        public static bool validaFirmaDigital(string rutaPublicCert, byte[] palabra, string firmaBase64)
         {
             bool verificado = false;
             try
@@ -349,7 +349,7 @@ namespace wpf_SIC.App_Code.Cifrado
 
                 HashAlgorithm hasher = HashAlgorithm.Create("SHA1");
 
-                verificado = key.VerifyData(palabra, Convert.FromBase64String(sing64), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+                verificado = key.VerifyData(palabra, Convert.FromBase64String(firmaBase64), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
 
                 return verificado;
             }

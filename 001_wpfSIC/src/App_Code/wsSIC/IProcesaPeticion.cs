@@ -79,9 +79,9 @@ namespace wpf_SIC.App_Code.wsSIC
                     
                     // The decrypted text is itself Base64 holding UTF-8 JSON, so it needs one more
                     // decode before deserializing.
-                    byte[] pruebaRespecto = Convert.FromBase64String(datosEnc);
+                    byte[] bytesJson = Convert.FromBase64String(datosEnc);
 
-                    String json = Encoding.UTF8.GetString(pruebaRespecto);
+                    String json = Encoding.UTF8.GetString(bytesJson);
 
                     EntidadesSync.DescargaDatos result = JsonConvert.DeserializeObject<EntidadesSync.DescargaDatos>(json);
 
@@ -161,9 +161,9 @@ namespace wpf_SIC.App_Code.wsSIC
                 if (!String.IsNullOrEmpty(datosEnc))
                 {
 
-                    byte[] pruebaRespecto = Convert.FromBase64String(datosEnc);
+                    byte[] bytesJson = Convert.FromBase64String(datosEnc);
 
-                    String json = Encoding.UTF8.GetString(pruebaRespecto);
+                    String json = Encoding.UTF8.GetString(bytesJson);
 
                     EntidadesSync.ReqAntecedente result = JsonConvert.DeserializeObject<EntidadesSync.ReqAntecedente>(json);
 
@@ -244,9 +244,9 @@ namespace wpf_SIC.App_Code.wsSIC
                 if (!String.IsNullOrEmpty(datosEnc))
                 {
 
-                    byte[] pruebaRespecto = Convert.FromBase64String(datosEnc);
+                    byte[] bytesJson = Convert.FromBase64String(datosEnc);
 
-                    String json = Encoding.UTF8.GetString(pruebaRespecto);
+                    String json = Encoding.UTF8.GetString(bytesJson);
 
                     EntidadesSync.DescargaDatos result = JsonConvert.DeserializeObject<EntidadesSync.DescargaDatos>(json);
 
@@ -320,9 +320,9 @@ namespace wpf_SIC.App_Code.wsSIC
                 if (!String.IsNullOrEmpty(datosEnc))
                 {
 
-                    byte[] pruebaRespecto = Convert.FromBase64String(datosEnc);
+                    byte[] bytesJson = Convert.FromBase64String(datosEnc);
 
-                    String json = Encoding.UTF8.GetString(pruebaRespecto);
+                    String json = Encoding.UTF8.GetString(bytesJson);
 
                     EntidadesSync.reqVisitasConfirmar result = JsonConvert.DeserializeObject<EntidadesSync.reqVisitasConfirmar>(json);
 
