@@ -2987,17 +2987,15 @@ namespace wpf_SIC
         /// </summary>
         public int devuelve_estadio(double TFG)
         {
-            double a2 = 0;
             int estadio = 0;
-            a2 = Convert.ToDouble(TFG);
-            if (a2 == -1) { estadio = -1; }
-            else if (a2 >= 90) { estadio = 1; }
-            else if (a2 >= 60 & a2 < 90) { estadio = 2; }
-            else if (a2 >= 30 & a2 < 60) { estadio = 3; }
-            else if (a2 >= 15 & a2 < 30) { estadio = 4; }
-            // This test is separate from the else-if chain, so -1 also passes a2 < 15 and ends as
+            if (TFG == -1) { estadio = -1; }
+            else if (TFG >= 90) { estadio = 1; }
+            else if (TFG >= 60 & TFG < 90) { estadio = 2; }
+            else if (TFG >= 30 & TFG < 60) { estadio = 3; }
+            else if (TFG >= 15 & TFG < 30) { estadio = 4; }
+            // This test is separate from the else-if chain, so -1 also passes TFG < 15 and ends as
             // stage 5. Stage -1 is never returned.
-            if (a2 < 15) { estadio = 5; }
+            if (TFG < 15) { estadio = 5; }
             return estadio;
         }
 
