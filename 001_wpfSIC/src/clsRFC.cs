@@ -142,9 +142,9 @@ public class clsRFC
     /// </summary>
     public string ObtieneHomonimia(string aPaterno, string aMaterno, string nombre)
     {
-        string a = aPaterno.ToUpper().ToString().Trim();
-        string b = aMaterno.ToUpper().ToString().Trim();
-        string c = nombre.ToUpper().ToString().Trim();
+        string a = aPaterno.ToUpper().Trim();
+        string b = aMaterno.ToUpper().Trim();
+        string c = nombre.ToUpper().Trim();
         // The surnames and name are joined with single spaces. Spaces and unmapped characters both
         // encode to "00".
         string ph = (a + " " + b + " " + c);

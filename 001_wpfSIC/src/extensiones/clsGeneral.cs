@@ -470,9 +470,9 @@ namespace extensiones
 
         public static string CalcularHomoclave(string rfc, string paterno, string materno, string nombres, string fechaa)
         {
-            string nombre = nombres.ToUpper().ToString().Trim() + " " + paterno.ToUpper().ToString().Trim() + " " + materno.ToUpper().ToString().Trim(); // nombre y apellidos
+            string nombre = nombres.ToUpper().Trim() + " " + paterno.ToUpper().Trim() + " " + materno.ToUpper().Trim(); // nombre y apellidos
 
-            string fecha = fechaa.ToString().Trim(); // se obtiene la fecha
+            string fecha = fechaa.Trim(); // se obtiene la fecha
 
             StringBuilder lcBuilder = new StringBuilder(); // se crea el stringbuilder
 
