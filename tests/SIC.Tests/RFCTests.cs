@@ -48,7 +48,7 @@ namespace SIC.Tests
             Assert.Equal("TODG850315MDFRZD02", Curp("TORRES", "DIAZ", "MARIA GUADALUPE", "85/03/15", "M"));
             Assert.Equal("CURJ700120HDFRMN01", Curp("DE LA CRUZ", "RAMOS", "JUAN", "70/01/20", "H"));
             // No inner vowel (one X), an inconvenient word (CASTAÑEDA as registro cleans it); the
-            // check digit is the library's, before the fix, so 17 characters are checked.
+            // check digit is the library's, from before registro's changes, so 17 characters are checked.
             Assert.StartsWith("FXML900202HDFLRS0", Curp("FLYNN", "MORA", "LUIS", "90/02/02", "H"));
             Assert.StartsWith("BXCA751130MDFRSN0", Curp("BRAVO", "CASTAXEDA", "ANA", "75/11/30", "M"));
         }

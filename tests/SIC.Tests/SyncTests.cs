@@ -132,9 +132,9 @@ namespace SIC.Tests
             }
         }
 
-        // Rows the upload reads but could not convert were left out of the batch while still
-        // counted, so the loop never ended: a baseline stored with no admission date (the screens'
-        // empty date) and a consultation saved through its first part only.
+        // Rows the upload counts must also be in its batch, or the loop does not end: a baseline
+        // stored with no admission date (the screens' empty date) and a consultation saved through
+        // its first part only.
         [Fact]
         public void BasalSinFechaYConsultaSinSegundaParteSeSuben()
         {
