@@ -12,7 +12,7 @@ using Xunit;
 namespace SIC.Tests
 {
     /// <summary>
-    /// A fresh database built from the shipped 001_wpfSIC/db/SIC.sql through the Jet stand-in, in
+    /// A fresh database built from the shipped wpf_SIC/db/SIC.sql through the Jet stand-in, in
     /// a temporary folder that SIC_DB_DIR points at.
     /// </summary>
     public static class BaseDatos
