@@ -164,7 +164,7 @@ public class usuarios
     /// </summary>
     public DataSet llenarcboInstitucion()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -173,7 +173,7 @@ public class usuarios
             // Sorted by key, not by description like the other catalog lists.
             string strSql = "select cveInstitucion,descripcion from CInstitucion order by cveInstitucion ";
             OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, conec);
-            adapter.Fill(dsRutaProvedor, "CInstitucion");
+            adapter.Fill(dsCatalogo, "CInstitucion");
             conec.Close();
         }
         catch (Exception) { }
@@ -185,12 +185,12 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
 
     }
     public DataSet llenacboEntidad()//Aqui traes el estado. 
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -198,7 +198,7 @@ public class usuarios
 
             string strSql = "select  cveEntidad, descripcion from CEntidad order by descripcion";
             OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, conec);
-            adapter.Fill(dsRutaProvedor, "CEstado");
+            adapter.Fill(dsCatalogo, "CEstado");
         }
         catch (Exception) { }
         finally
@@ -209,7 +209,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
 
     }
 
@@ -218,7 +218,7 @@ public class usuarios
     /// </summary>
     public DataSet llenacboJuris()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -229,7 +229,7 @@ public class usuarios
             string strSql = "select cveJurisdiccion,descripcion from CJurisdiccion where cveEntidad = @cveEntidad  order by descripcion";
             OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, conec);
             adapter.SelectCommand.Parameters.AddWithValue("@cveEntidad", cveEntidad);
-            adapter.Fill(dsRutaProvedor, "CJurisdiccion");
+            adapter.Fill(dsCatalogo, "CJurisdiccion");
         }
         catch (Exception) { }
         finally
@@ -240,14 +240,14 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
     /// <summary>
     /// Needs cveEntidad and cveJurisdiccion set first.
     /// </summary>
     public DataSet llenacboMpio()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -257,7 +257,7 @@ public class usuarios
             OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, conec);
             adapter.SelectCommand.Parameters.AddWithValue("@cveEntidad", cveEntidad);
             adapter.SelectCommand.Parameters.AddWithValue("@cveJurisdiccion", cveJurisdiccion);
-            adapter.Fill(dsRutaProvedor, "CMunicipio");
+            adapter.Fill(dsCatalogo, "CMunicipio");
 
         }
         catch (Exception) { }
@@ -269,12 +269,12 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     public DataSet llenacboLocalidad()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -288,7 +288,7 @@ public class usuarios
             adapter.SelectCommand.Parameters.AddWithValue("@cveEntidad", cveEntidad);
             adapter.SelectCommand.Parameters.AddWithValue("@cveJurisdiccion", cveJurisdiccion);
             adapter.SelectCommand.Parameters.AddWithValue("@cveMunicipio", cveMunicipio);
-            adapter.Fill(dsRutaProvedor, "CLocalidad");
+            adapter.Fill(dsCatalogo, "CLocalidad");
 
         }
         catch (Exception) { }
@@ -300,7 +300,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     /// <summary>
@@ -308,7 +308,7 @@ public class usuarios
     /// </summary>
     public DataSet llenacboclues()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -321,7 +321,7 @@ public class usuarios
             adapter.SelectCommand.Parameters.AddWithValue("@cveJurisdiccion", cveJurisdiccion);
             adapter.SelectCommand.Parameters.AddWithValue("@cveMunicipio", cveMunicipio);
             adapter.SelectCommand.Parameters.AddWithValue("@cveLocalidad", cveLocalidad);
-            adapter.Fill(dsRutaProvedor, "CUnidadMedica");
+            adapter.Fill(dsCatalogo, "CUnidadMedica");
         }
         catch (Exception) { }
         finally
@@ -332,7 +332,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     /// <summary>
@@ -341,7 +341,7 @@ public class usuarios
     /// </summary>
     public DataSet obtieneDescripcionClues()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -355,7 +355,7 @@ public class usuarios
             adapter.SelectCommand.Parameters.AddWithValue("@cveMunicipio", cveMunicipio);
             adapter.SelectCommand.Parameters.AddWithValue("@cveLocalidad", cveLocalidad);
             adapter.SelectCommand.Parameters.AddWithValue("@cveUnidadMedica", cveUnidadMedica);
-            adapter.Fill(dsRutaProvedor);
+            adapter.Fill(dsCatalogo);
         }
         catch (Exception) { }
         finally
@@ -366,12 +366,12 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     public DataSet obtenerDescripcionCortaEnt()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -382,7 +382,7 @@ public class usuarios
             string strSql = "select descripcionCorta from CEstado where cveEntidad = @cveEntidad";
             OleDbDataAdapter adapter = new OleDbDataAdapter(strSql, conec);
             adapter.SelectCommand.Parameters.AddWithValue("@cveEntidad", cveEntidad);
-            adapter.Fill(dsRutaProvedor, "CJurisdiccion");
+            adapter.Fill(dsCatalogo, "CJurisdiccion");
         }
         catch (Exception) { }
         finally
@@ -393,7 +393,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     /// <summary>
@@ -401,7 +401,7 @@ public class usuarios
     /// </summary>
     public DataSet cboLlenarUnidadMedica()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -414,7 +414,7 @@ public class usuarios
             adapter.SelectCommand.Parameters.AddWithValue("@cveJurisdiccion", cveJurisdiccion);
             adapter.SelectCommand.Parameters.AddWithValue("@cveMunicipio", cveMunicipio);
             adapter.SelectCommand.Parameters.AddWithValue("@cveLocalidad", cveLocalidad);
-            adapter.Fill(dsRutaProvedor);
+            adapter.Fill(dsCatalogo);
         }
         catch (Exception) { }
         finally
@@ -425,7 +425,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     /// <summary>
@@ -936,7 +936,7 @@ public class usuarios
     /// </summary>
     public DataSet llenacboUM()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -947,7 +947,7 @@ public class usuarios
             adapter.SelectCommand.Parameters.AddWithValue("@cveEntidad", cveEntidad);
             adapter.SelectCommand.Parameters.AddWithValue("@cveJurisdiccion", cveJurisdiccion);
             adapter.SelectCommand.Parameters.AddWithValue("@cveMunicipio", cveMunicipio);
-            adapter.Fill(dsRutaProvedor, "CUnidadMedica");
+            adapter.Fill(dsCatalogo, "CUnidadMedica");
         }
         catch (Exception) { }
         finally
@@ -958,7 +958,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     /// <summary>
@@ -966,7 +966,7 @@ public class usuarios
     /// </summary>
     public DataSet llenacboUMSinClues()
     {
-        DataSet dsRutaProvedor = new DataSet();
+        DataSet dsCatalogo = new DataSet();
         OleDbConnection conec = new OleDbConnection(oldbCon);
         try
         {
@@ -977,7 +977,7 @@ public class usuarios
             adapter.SelectCommand.Parameters.AddWithValue("@cveEntidad", cveEntidad);
             adapter.SelectCommand.Parameters.AddWithValue("@cveJurisdiccion", cveJurisdiccion);
             adapter.SelectCommand.Parameters.AddWithValue("@cveMunicipio", cveMunicipio);
-            adapter.Fill(dsRutaProvedor, "CUnidadMedica");
+            adapter.Fill(dsCatalogo, "CUnidadMedica");
         }
         catch (Exception) { }
         finally
@@ -988,7 +988,7 @@ public class usuarios
             }
         }
 
-        return dsRutaProvedor;
+        return dsCatalogo;
     }
 
     /// <summary>
