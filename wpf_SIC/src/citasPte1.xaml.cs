@@ -58,9 +58,9 @@ namespace wpf_SIC
             // values are read.
             if ((!string.IsNullOrEmpty(paciente.cvePaciente)) && paciente.cveCita > 0 && !paciente.nuevaConsulta)
             {
-                bsnControl bswin = new bsnControl();
-                DataTable dtControlPte = bswin.obtenerCitaPte1(paciente);
-                DataTable dtTrataNoFarma = bswin.obtenerTrataNoFarmaco(paciente);
+                bsnControl objControl = new bsnControl();
+                DataTable dtControlPte = objControl.obtenerCitaPte1(paciente);
+                DataTable dtTrataNoFarma = objControl.obtenerTrataNoFarmaco(paciente);
                 if (dtControlPte != null)
                 {
                     if (dtControlPte.Rows.Count > 0)
@@ -102,8 +102,8 @@ namespace wpf_SIC
             chkFondoOjo.IsChecked = ((Convert.ToInt32(dt.Rows[0]["fondoDeOjo"]) == 1) ? true : false);
             validaSemaforoDM();
             Paciente paciente = Paciente.getInstance();
-            bsnControl bswin = new bsnControl();
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalDM") == 1)
+            bsnControl objControl = new bsnControl();
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalDM") == 1)
             {
                 validaControlDiabetes();
                 validaControlSindrome();
@@ -117,8 +117,8 @@ namespace wpf_SIC
             validaSemaforoHTA();
 
             Paciente paciente = Paciente.getInstance();
-            bsnControl bswin = new bsnControl();
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalHTA") == 1)
+            bsnControl objControl = new bsnControl();
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalHTA") == 1)
             {
                 validaControlHipertension();
                 validaControlSindrome();
@@ -132,8 +132,8 @@ namespace wpf_SIC
             txtcc.Text = Convert.ToInt32(dt.Rows[0]["cc"]) == -1 ? string.Empty : dt.Rows[0]["cc"].ToString();
             validaSemaforoObesidad();
             Paciente paciente = Paciente.getInstance();
-            bsnControl bswin = new bsnControl();
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalObesidad") == 1)
+            bsnControl objControl = new bsnControl();
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalObesidad") == 1)
             {
                 validaControlObesidad();
                 validaControlSindrome();
@@ -147,8 +147,8 @@ namespace wpf_SIC
             txtCHDL.Text = Convert.ToInt32(dt.Rows[0]["colesHDL"]) == -1 ? string.Empty : dt.Rows[0]["colesHDL"].ToString();
             txtTrigliceridos.Text = Convert.ToInt32(dt.Rows[0]["trigliceridos"]) == -1 ? string.Empty : dt.Rows[0]["trigliceridos"].ToString();
             Paciente paciente = Paciente.getInstance();
-            bsnControl bswin = new bsnControl();
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalDislipidemia") == 1)
+            bsnControl objControl = new bsnControl();
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalDislipidemia") == 1)
             {
                 validaControlDislipidemia();
                 validaControlSindrome();
@@ -312,8 +312,8 @@ namespace wpf_SIC
 
         private void cargaRevisionPies(ComboBox cmbRevPies)
         {
-            bsnBasales bswin = new bsnBasales();
-            DataTable dt = bswin.obtieneRevisionPies();
+            bsnBasales objBasales = new bsnBasales();
+            DataTable dt = objBasales.obtieneRevisionPies();
             cmbRevPies.ItemsSource = dt.DefaultView;
             cmbRevPies.DisplayMemberPath = "descripcion";
             cmbRevPies.SelectedValuePath = "cveRevPies";
@@ -642,9 +642,9 @@ namespace wpf_SIC
                 return false;
             }
             Paciente paciente = Paciente.getInstance();
-            bsnControl bswin = new bsnControl();
+            bsnControl objControl = new bsnControl();
             MessageBoxResult result;
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalHTA") == 1)
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalHTA") == 1)
             {
                 if (string.IsNullOrEmpty(txtSistolica.Text))
                 {
@@ -673,7 +673,7 @@ namespace wpf_SIC
                     }
                 }
             }
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalDM") == 1)
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalDM") == 1)
             {
                 if (string.IsNullOrEmpty(txtGlucemia.Text))
                 {
@@ -703,7 +703,7 @@ namespace wpf_SIC
                 }
             }
 
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalDislipidemia") == 1)
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalDislipidemia") == 1)
             {
                 if (string.IsNullOrEmpty(txtCTotal.Text))
                 {
@@ -732,7 +732,7 @@ namespace wpf_SIC
                     }
                 }
             }
-            if (bswin.tienePadecimiento(paciente.cvePaciente, "DBasalObesidad") == 1)
+            if (objControl.tienePadecimiento(paciente.cvePaciente, "DBasalObesidad") == 1)
             {
                 if (string.IsNullOrEmpty(txtPeso.Text))
                 {
