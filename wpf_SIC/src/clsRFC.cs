@@ -266,27 +266,27 @@ public class clsRFC
     public virtual string ObtieneDigitoVerificador(string rfc)
     {
         //Dígito Verificador Punto 3 del documento guía
-        System.Collections.Hashtable diccionarioHomoclave1 = new System.Collections.Hashtable();
-        diccionarioHomoclave1.Add("A", "10"); diccionarioHomoclave1.Add("B", "11");
-        diccionarioHomoclave1.Add("C", "12"); diccionarioHomoclave1.Add("D", "13");
-        diccionarioHomoclave1.Add("E", "14"); diccionarioHomoclave1.Add("F", "15");
-        diccionarioHomoclave1.Add("G", "16"); diccionarioHomoclave1.Add("H", "17");
-        diccionarioHomoclave1.Add("I", "18"); diccionarioHomoclave1.Add("J", "19");
-        diccionarioHomoclave1.Add("K", "20"); diccionarioHomoclave1.Add("L", "21");
-        diccionarioHomoclave1.Add("M", "22"); diccionarioHomoclave1.Add("N", "23");
-        diccionarioHomoclave1.Add("O", "25"); diccionarioHomoclave1.Add("P", "26");
-        diccionarioHomoclave1.Add("Q", "27"); diccionarioHomoclave1.Add("R", "28");
-        diccionarioHomoclave1.Add("S", "29"); diccionarioHomoclave1.Add("T", "30");
-        diccionarioHomoclave1.Add("U", "31"); diccionarioHomoclave1.Add("V", "32");
-        diccionarioHomoclave1.Add("W", "33"); diccionarioHomoclave1.Add("X", "34");
-        diccionarioHomoclave1.Add("Y", "35"); diccionarioHomoclave1.Add("Z", "36");
-        diccionarioHomoclave1.Add("0", "0"); diccionarioHomoclave1.Add("1", "1");
-        diccionarioHomoclave1.Add("2", "2"); diccionarioHomoclave1.Add("3", "3");
-        diccionarioHomoclave1.Add("4", "4"); diccionarioHomoclave1.Add("5", "5");
-        diccionarioHomoclave1.Add("6", "6"); diccionarioHomoclave1.Add("7", "7");
-        diccionarioHomoclave1.Add("8", "8"); diccionarioHomoclave1.Add("9", "9");
-        diccionarioHomoclave1.Add("&", "24"); diccionarioHomoclave1.Add(" ", "37");
-        diccionarioHomoclave1.Add("Ñ", "38");
+        System.Collections.Hashtable diccionarioDigitoVerificador = new System.Collections.Hashtable();
+        diccionarioDigitoVerificador.Add("A", "10"); diccionarioDigitoVerificador.Add("B", "11");
+        diccionarioDigitoVerificador.Add("C", "12"); diccionarioDigitoVerificador.Add("D", "13");
+        diccionarioDigitoVerificador.Add("E", "14"); diccionarioDigitoVerificador.Add("F", "15");
+        diccionarioDigitoVerificador.Add("G", "16"); diccionarioDigitoVerificador.Add("H", "17");
+        diccionarioDigitoVerificador.Add("I", "18"); diccionarioDigitoVerificador.Add("J", "19");
+        diccionarioDigitoVerificador.Add("K", "20"); diccionarioDigitoVerificador.Add("L", "21");
+        diccionarioDigitoVerificador.Add("M", "22"); diccionarioDigitoVerificador.Add("N", "23");
+        diccionarioDigitoVerificador.Add("O", "25"); diccionarioDigitoVerificador.Add("P", "26");
+        diccionarioDigitoVerificador.Add("Q", "27"); diccionarioDigitoVerificador.Add("R", "28");
+        diccionarioDigitoVerificador.Add("S", "29"); diccionarioDigitoVerificador.Add("T", "30");
+        diccionarioDigitoVerificador.Add("U", "31"); diccionarioDigitoVerificador.Add("V", "32");
+        diccionarioDigitoVerificador.Add("W", "33"); diccionarioDigitoVerificador.Add("X", "34");
+        diccionarioDigitoVerificador.Add("Y", "35"); diccionarioDigitoVerificador.Add("Z", "36");
+        diccionarioDigitoVerificador.Add("0", "0"); diccionarioDigitoVerificador.Add("1", "1");
+        diccionarioDigitoVerificador.Add("2", "2"); diccionarioDigitoVerificador.Add("3", "3");
+        diccionarioDigitoVerificador.Add("4", "4"); diccionarioDigitoVerificador.Add("5", "5");
+        diccionarioDigitoVerificador.Add("6", "6"); diccionarioDigitoVerificador.Add("7", "7");
+        diccionarioDigitoVerificador.Add("8", "8"); diccionarioDigitoVerificador.Add("9", "9");
+        diccionarioDigitoVerificador.Add("&", "24"); diccionarioDigitoVerificador.Add(" ", "37");
+        diccionarioDigitoVerificador.Add("Ñ", "38");
         string ca = null;
         int t1 = 0;
         int t = 0;
@@ -295,9 +295,9 @@ public class clsRFC
         // weight.
         for (int j = 0; j < rfc.Length; j++)
         {
-            if (diccionarioHomoclave1.ContainsKey(rfc[j] + ""))
+            if (diccionarioDigitoVerificador.ContainsKey(rfc[j] + ""))
             {
-                ca = diccionarioHomoclave1[rfc[j].ToString()].ToString();
+                ca = diccionarioDigitoVerificador[rfc[j].ToString()].ToString();
 
 
 
