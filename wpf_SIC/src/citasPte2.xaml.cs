@@ -1109,17 +1109,13 @@ namespace wpf_SIC
             // Puts the code into the combo that matches the code box, so box N and combo N stay
             // paired as cargaFarmacos expects.
             ComboBox[] lstCmb = { cmbMedic1, cmbMedic2, cmbMedic3, cmbMedic4, cmbMedic5, cmbMedic6, cmbMedic7, cmbMedic8, cmbMedic9, cmbMedic10 };
-            for (int i = 0, len = lstCmb.Length; i < len; i++)
+            if (!string.IsNullOrEmpty(value))
             {
-                if (!string.IsNullOrEmpty(value) && i == numCombo - 1)
-                {
-                    // Raised before the assignment because setting SelectedValue fires
-                    // SelectionChanged at once; the handler sees the flag and skips writing the
-                    // value back into a code box.
-                    fSeleccion = 1;
-                    lstCmb[i].SelectedValue = value;
-                    break;
-                }
+                // Raised before the assignment because setting SelectedValue fires
+                // SelectionChanged at once; the handler sees the flag and skips writing the
+                // value back into a code box.
+                fSeleccion = 1;
+                lstCmb[numCombo - 1].SelectedValue = value;
             }
         }
 
