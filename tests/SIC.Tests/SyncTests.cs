@@ -95,6 +95,9 @@ namespace SIC.Tests
                     Assert.All(Estatus(tabla, paciente.cvePaciente).Split(','), e => Assert.Equal("10", e));
                 Assert.Null(new bsnSincronizar().obtenerDatosDispositivoInstalacion());
                 Assert.Equal("MCSSA000003", new bsnAcceso().cargaUnidadesxJurisdiccion("15", "3").Rows[0]["clues"]);
+                // log_in's USB restore syncs before login, with no unit: the synced visit is not sent again.
+                varGlobales.clue = null;
+                Assert.Equal("0,0", Totales(Sincroniza(), "visitasTotales", "visitasEnviadas"));
 
                 string baseB = BaseDatos.Activada("DISPOSITIVO-B");
                 DataRow descarga = Sincroniza();

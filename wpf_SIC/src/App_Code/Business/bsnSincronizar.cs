@@ -1912,8 +1912,8 @@ namespace wpf_SIC.App_Code.Business
         }
 
         /// <summary>
-        /// Up to 1000 home visits. The status and unit filter are added only when a unit is
-        /// selected.
+        /// Up to 1000 pending home visits (status 1 or 3, as visitasPorSincronizar counts them);
+        /// the unit filter is added only when a unit is selected.
         /// </summary>
         public List<syncVisitaDomiciliaria> obtenerVisitasNuevas()
         {
@@ -1923,11 +1923,11 @@ namespace wpf_SIC.App_Code.Business
             string clue = varGlobales.clue;
             consulta.Append("SELECT top 1000 VIS.cvePaciente, VIS.cveVisitaDom, VIS.fecvisita,  VIS.resultadovisita, VIS.fecproxcita, ");
             consulta.Append("VIS.observaciones, VIS.cveEstatus, VIS.fecCaptura ");
-            consulta.Append("FROM DResultadoVisDom VIS INNER JOIN DPaciente DP ON DP.cvepaciente = VIS.cvePaciente ");
+            consulta.Append("FROM DResultadoVisDom VIS INNER JOIN DPaciente DP ON DP.cvepaciente = VIS.cvePaciente WHERE VIS.cveEstatus in (1,3) ");
             parametersOleDb = new OleDbParameter[0];
             if (!string.IsNullOrEmpty(clue))
             {
-                consulta.Append("WHERE VIS.cveEstatus = 1 and DP.clues = @clues");
+                consulta.Append("and DP.clues = @clues");
                 parametersOleDb = new OleDbParameter[1];
                 parametersOleDb[0] = new OleDbParameter("@clues", clue);
             }
