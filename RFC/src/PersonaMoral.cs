@@ -95,7 +95,8 @@ namespace RFC
             string[] romanosdigitos = { "I", "X", "C", "M", "L", "V", "D" };
 
             // Periods become spaces after the word filter, so "S.A." tokens that survived
-            // filtering split into single letters here, and a run of periods yields empty words.
+            // filtering split into single letters here, and a run of periods yields empty words,
+            // which the last split below drops.
             razonsocialdep = razonsocialdep.Replace(".", " ");
             do
             {
@@ -217,7 +218,12 @@ namespace RFC
             {
                 if (System.Convert.ToString(nuevarznbuscacantnum.ToCharArray()[contador]).Equals(" "))
                 {
-                    rzn.Add(nuevarzn);
+                    // Two spaces in a row, or a period before a space, leave an empty word that
+                    // is no word of the name.
+                    if (nuevarzn != "")
+                    {
+                        rzn.Add(nuevarzn);
+                    }
                     nuevarzn = "";
                 }
                 else
@@ -233,8 +239,7 @@ namespace RFC
         public string RetornaLetrasFinalesRFC(string rznsocialinicial, string fechaformacion)
         {
             ObtieneRFC calculoRFC = new ObtieneRFC();
-            // The returned list never contains an empty entry at the end, since the rebuilt string
-            // is trimmed before one trailing space is added.
+            // The returned list never contains an empty entry.
             ArrayList palabrasenRZNSOCIAL = this.BuscaNumerosenRZN(rznsocialinicial + " ");
             
             string josh = "";
@@ -274,7 +279,6 @@ namespace RFC
                     }
                     else
                     {
-                        // An empty single word makes Substring(0, 1) throw.
                         josh = palabrasenRZNSOCIAL[0].ToString().Substring(0, 1) + "XX";
                     }
                 }
