@@ -128,6 +128,15 @@ namespace System.Data.OleDb
             }
         }
 
+        // The rows are read already, so CloseConnection closes the connection at once.
+        public DbDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            DbDataReader reader = ExecuteReader();
+            if ((behavior & CommandBehavior.CloseConnection) != 0)
+                Connection.Close();
+            return reader;
+        }
+
         private SqliteCommand Prepare()
         {
             if (Connection == null || Connection.sqlite == null)

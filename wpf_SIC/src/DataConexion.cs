@@ -44,16 +44,16 @@ public class DataConexion
         }
     }
 
-    public SqlDataReader TraeDatosQueryDataReader(string sQuery)
+    public IDataReader TraeDatosQueryDataReader(string sQuery)
     {
-        SqlConnection oSQLconexion = new SqlConnection(oldbCon);
+        OleDbConnection oSQLconexion = new OleDbConnection(oldbCon);
         try
         {
-            SqlCommand oCommand = new SqlCommand(sQuery, oSQLconexion);
+            OleDbCommand oCommand = new OleDbCommand(sQuery, oSQLconexion);
             oSQLconexion.Open();
             // CloseConnection means the caller has to dispose the reader to release the
             // connection. A null return means the query failed.
-            SqlDataReader dr = oCommand.ExecuteReader(CommandBehavior.CloseConnection);
+            IDataReader dr = oCommand.ExecuteReader(CommandBehavior.CloseConnection);
             return dr;
         }
         catch
