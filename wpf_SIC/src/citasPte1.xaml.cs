@@ -765,7 +765,7 @@ namespace wpf_SIC
         {
             Citas citas = Citas.getInstance();
             //fechaCita
-            citas.fecha = DateTime.ParseExact(DateTime.Parse(txtFecCita.Text).AddHours(DateTime.Now.Hour).AddMinutes(DateTime.Now.Minute).AddMilliseconds(DateTime.Now.Millisecond).ToString("dd/MM/yyyy HH:mm:ss"),
+            citas.fecha = DateTime.ParseExact(DateTime.Parse(txtFecCita.Text).AddHours(DateTime.Now.Hour).AddMinutes(DateTime.Now.Minute).AddSeconds(DateTime.Now.Second).ToString("dd/MM/yyyy HH:mm:ss"),
                                          "dd/MM/yyyy HH:mm:ss",
                                          System.Globalization.CultureInfo.CurrentCulture);
 
