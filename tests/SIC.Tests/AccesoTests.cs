@@ -19,6 +19,8 @@ namespace SIC.Tests
         {
             BaseDatos.Nueva();
             Assert.Equal(0, Validadas());
+            // syncSIC's unit download asks from the fixed start date while no unit is stored.
+            Assert.Equal("01/01/2014", new bsnSincronizar().obtenerFechaMaxima());
             BaseDatos.Activada();
             Assert.Equal(1, Validadas());
             Assert.Equal("DISPOSITIVO-A", new bsnAcceso().obtenerDispositivo());

@@ -163,6 +163,21 @@ namespace SIC.Tests
             }
         }
 
+        // The upload of pending history and treatment of synced patients takes only the chosen
+        // unit's patients, on every branch of its condition.
+        [Fact]
+        public void LaSubidaDeUnaUnidadNoTomaPendientesDeOtra()
+        {
+            BaseDatos.Activada();
+            Captura.Completo("LUZ", "PAZ", "SOL", DateTime.Today.AddDays(-20), DateTime.Today.AddDays(-1).AddHours(9));
+            BaseDatos.Ejecutar("UPDATE DPaciente SET cveEstatus = 10; UPDATE DControl SET cveEstatus = 10");
+            Assert.Single(new bsnSincronizar().obtenerAntecedentes());
+            Assert.Single(new bsnSincronizar().obtenerInfComplementariaCita());
+            varGlobales.clue = "DFSSA000002";
+            Assert.Empty(new bsnSincronizar().obtenerAntecedentes());
+            Assert.Empty(new bsnSincronizar().obtenerInfComplementariaCita());
+        }
+
         // MainWindow's catch: with no service listening the sync throws its message and nothing
         // local is marked as sent; pressing Sincronizar again once the service answers ends, even
         // with the download target a run that failed later (after verificarPacFaltantes) leaves.

@@ -150,10 +150,9 @@ namespace wpf_SIC.App_Code.Business
             datacon = new DataConexion();
             consulta.Append("select max(cdate(fechaActualizacion)) as fecha from CUnidadMedica");
             DataTable dt = datacon.EjecutaSPConsulta(consulta.ToString());
-            // An aggregate always returns one row, so on an empty table this branch still runs and
-            // fecha becomes the text of a DBNull. The fixed default below only applies when the
-            // query itself returns nothing.
-            if (dt != null && dt.Rows.Count > 0)
+            // An aggregate always returns one row, which holds a DBNull on an empty table; that
+            // case takes the fixed default below, as a query that returns nothing does.
+            if (dt != null && dt.Rows.Count > 0 && dt.Rows[0]["fecha"] != DBNull.Value)
             {
                 fecha = dt.Rows[0]["fecha"].ToString();
             }
@@ -526,9 +525,9 @@ namespace wpf_SIC.App_Code.Business
             // Left joins keep a patient who has rows in only one of the two history tables. The
             // WHERE clause then drops patients with no pending row in either table.
             consulta.Append("FROM ((select cvePaciente, clues from dpaciente where cveestatus = 10)  AS temp left JOIN DAntecedentesFam ON temp.cvePaciente = DAntecedentesFam.cvePaciente) left JOIN DAntecedentesPers ON temp.cvePaciente = DAntecedentesPers.cvePaciente ");
-            // The unit condition is appended after this OR without parentheses. AND binds tighter,
-            // so it applies only to the DAntecedentesPers branch.
-            consulta.Append("where DAntecedentesFam.cveestatus = 1 or DAntecedentesPers.cveestatus = 1 ");
+            // The OR is in parentheses, so the unit condition appended after it applies to both
+            // history tables.
+            consulta.Append("where (DAntecedentesFam.cveestatus = 1 or DAntecedentesPers.cveestatus = 1) ");
             parametersOleDb = new OleDbParameter[0];
             if (!string.IsNullOrEmpty(clue))
             {
@@ -1402,9 +1401,9 @@ namespace wpf_SIC.App_Code.Business
             consulta.Append("left JOIN DComplicaciones ON (temp.cveCita = DComplicaciones.cveCita) AND (temp.cvePaciente = DComplicaciones.cvePaciente)) ");
             consulta.Append("left JOIN DTraFarma ON (temp.cveCita = DTraFarma.cveCita) AND (temp.cvePaciente = DTraFarma.cvePaciente)) ");
             consulta.Append("left JOIN DTraNoFarma ON (temp.cveCita = DTraNoFarma.cveCita) AND (temp.cvePaciente = DTraNoFarma.cvePaciente) ");
-            // The unit filter appended after this OR binds only to the last condition, because AND
-            // takes precedence.
-            consulta.Append("where DTraFarma.cveestatus = 1 or DTraNoFarma.cveestatus = 1 or DComplicaciones.cveestatus =1 ");
+            // The OR is in parentheses, so the unit filter appended after it applies to all three
+            // detail tables.
+            consulta.Append("where (DTraFarma.cveestatus = 1 or DTraNoFarma.cveestatus = 1 or DComplicaciones.cveestatus =1) ");
             parametersOleDb = new OleDbParameter[0];
             if (!string.IsNullOrEmpty(clue))
             {
