@@ -19,16 +19,15 @@ namespace RFC
             string[] palabras = { "EL", "INC", "LA", "S DE RL", "S.", "S.R.L.", "S.", "S.R.L", "RL", "R.L", "R.L.", "SA DE CV", "S.A", "S.A.", "CV", "C.V", "C.V.", "DE", "LOS", "LAS", "LOS", "LAS", "Y", "DEL", "SA", "COMPAÑIA", "CIA", "CIA.", "SOCIEDAD", "SOC", "SOC.", "COOPERATIVA", "AC", "A.C", "P", "A.", "A", "P.", "S", "S.", "C", "C.", "POR", "S EN C", "NC", "N.C", "EN", "PARA", "CON", "POR", "SUS", "AL", "SC", "E", "SCS", "S.C.S", "SCL", "S.C.L", "THE", "SCN", "AND", "OF", "CO", "COMPANY ", "MAC", "MC", "VAN", "VON"};
             int contador = 0;
             ArrayList rzn = new ArrayList();
-            string nuevarzn = null;
+            string nuevarzn = "";
             // The loop stops one character short of the end, so the final character, the trailing
-            // space the caller appends, is never read and the last word is never emitted; an empty
-            // input throws on the null word in the filter loop.
+            // space the caller appends, is never read and the last word is never emitted.
             while (contador < razonsocial.ToCharArray().Length - 1)
             {
                 if (System.Convert.ToString(razonsocial.ToCharArray()[contador]).Equals(" "))
                 {
-                    // The first word added can be null when the name starts with a space, and
-                    // consecutive spaces add empty words.
+                    // A name that starts with a space, or consecutive spaces, add empty words,
+                    // which match no listed term.
                     rzn.Add(nuevarzn);
                     nuevarzn = "";
                 }

@@ -30,7 +30,8 @@ namespace SIC.Tests
             Assert.StartsWith(" GIM050607", moral.RetornaLetrasFinalesRFC("GRUPO INDUSTRIAL MEXICANO DEL NORTE", "05/06/07"));
             // CID is not a well-formed Roman numeral: it stays a word.
             Assert.StartsWith(" FCI050410", moral.RetornaLetrasFinalesRFC("FERRETERIA EL CID S. DE R.L.", "05/04/10"));
-            // Two spaces, or a period before a space, inside the name make no empty word.
+            // A leading space, two spaces, or a period before a space, in the name make no empty word.
+            Assert.StartsWith(" ASI950131", moral.RetornaLetrasFinalesRFC(" ACME SISTEMAS INDUSTRIALES", "95/01/31"));
             Assert.StartsWith(" ASI950131", moral.RetornaLetrasFinalesRFC("ACME  SISTEMAS INDUSTRIALES", "95/01/31"));
             Assert.StartsWith(" ACM950131", moral.RetornaLetrasFinalesRFC("ACME CORP. MEXICO", "95/01/31"));
         }
