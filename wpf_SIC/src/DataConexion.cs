@@ -107,21 +107,22 @@ public class DataConexion
         return res;
     }
 
-    public void EjecutarParameterDr(string sQuery, SqlParameter[] Parameters, ref SqlDataReader LocalReader)
+    public void EjecutarParameterDr(string sQuery, SqlParameter[] Parameters, ref IDataReader LocalReader)
     {
-        SqlConnection oSQLconexion = new SqlConnection(oldbCon);
+        OleDbConnection oSQLconexion = new OleDbConnection(oldbCon);
         try
         {
             oSQLconexion.Open();
-            SqlCommand oCommand = new SqlCommand(sQuery, oSQLconexion);
+            OleDbCommand oCommand = new OleDbCommand(sQuery, oSQLconexion);
             oCommand.CommandType = CommandType.StoredProcedure;
+            // As in EjecutarParameter, each SqlParameter is copied into an OLE DB parameter.
             foreach (SqlParameter param in Parameters)
             {
-                oCommand.Parameters.Add(param);
+                oCommand.Parameters.AddWithValue(param.ParameterName, param.Value).Direction = param.Direction;
             }
             // The connection stays open and belongs to the reader. It is released only when the
             // caller closes LocalReader.
-            LocalReader = oCommand.ExecuteReader();
+            LocalReader = oCommand.ExecuteReader(CommandBehavior.CloseConnection);
         }
         catch (Exception ex)
         {
