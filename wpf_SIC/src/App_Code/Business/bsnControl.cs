@@ -893,24 +893,23 @@ namespace wpf_SIC.App_Code.Business
             try
             {
                 // Rows of the given table are deleted first and the current list is inserted
-                // afterwards; the result of the re-insert is ignored, so true is returned even if
-                // no row was saved after the delete.
+                // afterwards; the result of the re-insert is returned.
                 if (eliminarRegistrosTabla(paciente, tabla))
                 {
                     // Table names not matched here are only cleared, never refilled.
                     if (tabla.Equals("DTraNoFarma"))
                     {
-                        grabarTratamientoNoFarmaco(objCita, paciente);
+                        return grabarTratamientoNoFarmaco(objCita, paciente);
                     }
 
                     else if (tabla.Equals("DTraFarma"))
                     {
-                        grabarTratamientoFarmaco(objCita, paciente);
+                        return grabarTratamientoFarmaco(objCita, paciente);
                     }
 
                     else if (tabla.Equals("DComplicaciones"))
                     {
-                        grabarComplicaciones(objCita, paciente);
+                        return grabarComplicaciones(objCita, paciente);
                     }
                 }
                 return true;
