@@ -223,11 +223,12 @@ namespace wpf_SIC.Reportes
                         // which then hides the bar.
                         _isprocesingReport = false;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // Clearing the flag here stops the progress bar after a failure; the
-                        // exception itself is dropped.
+                        // Clearing the flag here stops the progress bar after a failure, and the
+                        // message tells why no report came.
                         _isprocesingReport = false;
+                        MessageBox.Show("¡Hubo un error al generar el reporte! " + ex.Message, "Reporte no generado", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
                 else
